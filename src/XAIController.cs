@@ -100,8 +100,6 @@ internal class XAIRunState : XAIState
         if (ai.target != null && ai.target.animaitonController.currentState != AnimState.DEATH)
         {
             XUnit recentUnit;
-            // CalPriorityOne returns a squared distance, so it is set against plain distances such
-            // as backDist and m_fearDistance.
             float distance = ai.CalPriorityOne(out recentUnit);
 
             float backDist = ai.target.weapon.maxAttackDist * _m_multiple;
@@ -473,9 +471,9 @@ public class XAIController : MonoBehaviour
         {
             var unit = go.GetComponent<XUnit>();
             Vector3 dist = unit.thisTransform.position - _m_target.thisTransform.position;
-            if (dist.sqrMagnitude < distant)
+            if (dist.magnitude < distant)
             {
-                distant = dist.sqrMagnitude;
+                distant = dist.magnitude;
                 recentUnit = unit;
             }
         }

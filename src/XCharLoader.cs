@@ -242,7 +242,7 @@ public class XCharLoader : MonoBehaviour {
 		{
 			if(m_NewChars[i] != null)
 			{
-				GameObject.Destroy(m_NewChars[i]);
+				GameObject.Destroy(m_NewChars[i].gameObject);
 			}
 		}
 	}

@@ -25,11 +25,9 @@ public class XCharPropPanelOperator : MonoBehaviour {
 	
 	public void OnBringIn()
 	{
-		ResetTempSkillPoints();
-		
-		// Reset runs before the slot load and reads the slot character, so that character must
-		// already be loaded from an earlier visit.
+		// The slot character is loaded first, since Reset reads it.
 		m_charLoader.LoadSlotChar(XMain.instance.commonData.m_currentSlotDataIndex);
+		ResetTempSkillPoints();
 	}
 	
 	

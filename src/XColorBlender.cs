@@ -21,8 +21,8 @@ public class XColorBlender : MonoBehaviour
 		    _m_current = Random.Range(0, m_ColorSet.Length);
 
             _m_next = _m_current + 1;
-            // With one colour both indices stay equal, so blends never change the tint.
-            if (_m_next >= m_ColorSet.Length) _m_next = _m_current;
+            // Past the last colour the next one wraps to 0, as in Update.
+            if (_m_next >= m_ColorSet.Length) _m_next = 0;
 
             // Start uses material, which gives this renderer its own copy; Update writes
             // sharedMaterial, which is that copy afterwards.

@@ -18,7 +18,7 @@ class XEndGameRuleState : XGameRuleState
 	}
 
     /// <summary>
-    /// End adds the round's wall-clock time to totalTime, on top of the per-second count from Run.
+    /// Ends the current round; its time was already counted by Run.
     /// </summary>
     public override void Enter(XGameRuleManager ruleMgr)
 	{

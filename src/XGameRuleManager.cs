@@ -370,9 +370,7 @@ public class XGameRuleManager : MonoBehaviour
 				break;
 			}
 			
-			// This stores the previous entry's percentage, not the running total, so the bands
-			// only stack correctly for the first two entries.
-			lastPercentage = treasure.m_percentage;
+			lastPercentage = range;
 		}
 
 		if(data != null)

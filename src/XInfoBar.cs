@@ -281,10 +281,11 @@ public class XInfoBar : MonoBehaviour {
 
     protected void OnDisable()
     {
-        // Only the MP bar colour is restored here, and the flashing flags remain set, so a later
-        // set to true is taken as no change and does not restart flashing.
+        // The flashing flags are cleared with their coroutines, so a later set to true restarts
+        // flashing.
         StopAllCoroutines();
         _m_mpBar.SetColor(Color.white);
+        _m_isHPFlashing = _m_isMPFlashing = _m_isEXPFlashing = false;
     }
 
     IEnumerator FlashingHP()

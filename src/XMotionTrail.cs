@@ -252,7 +252,7 @@ public class XMotionTrail : MonoBehaviour
             XTrailSection p1 = _m_sections[i];
             XTrailSection p2 = _m_sections[i + 1];
             XTrailSection p3;
-            if (i + 2 >= _m_sections.Count - 1)
+            if (i + 2 >= _m_sections.Count)
             {
                 p3 = _m_sections[i + 1];
             }

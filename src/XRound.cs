@@ -112,14 +112,9 @@ public class XRound
 				// give random treasure
 				else
 				{
-					// Reseeding from the frame count gives the same roll for every death handled
-					// in the same frame. CreateTreasure reseeds the same way, so its roll repeats
-					// this one.
-					Random.seed = Time.frameCount;
 					int percentage = Random.Range(0, 100);
-					// Range(0, 100) yields 0..99 and the test is <=, so 0 still drops on a roll of
-					// 0 (1 in 100), and 99 or more always drops.
-					if(percentage <= m_giveTreasurePercentage)
+					// Range(0, 100) yields 0..99, so 0 never drops and 100 always drops.
+					if(percentage < m_giveTreasurePercentage)
 						treasure = gameRuleManager.CreateTreasure();
 				}
 				
@@ -177,8 +172,6 @@ public class XRound
 
 	public virtual void End()
 	{
-		float duration = Time.time - _m_startTime;
-		gameRuleManager.m_gameResult.totalTime += duration;
 	}
 	
 	/// <summary>

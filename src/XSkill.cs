@@ -419,7 +419,7 @@ public class XSkill : MonoBehaviour
             // A fresh zero velocity each frame means SmoothDamp does not carry momentum between
             // frames; each step only closes part of the gap toward _m_slidingPos.
             Vector3 delta = Vector3.SmoothDamp(_m_unit.thisTransform.position, _m_slidingPos, ref v, m_attackData.m_slidingSpeed) - _m_unit.thisTransform.position;
-            _m_unit.Move(delta, 1.0f);
+            _m_unit.Move(delta, 1.0f, true);
         }
     }
 

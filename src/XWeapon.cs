@@ -331,7 +331,7 @@ public class XWeapon : MonoBehaviour
     protected void Update()
     {
         // 输入队列
-        if (_m_isEnableCombo && _m_unit != null && _m_comboIndex + 1 < _m_unit.command.Length)
+        if (_m_isEnableCombo && _m_unit != null && _m_comboIndex + 1 <= _m_unit.command.Length)
         {
             string command = _m_unit.command.Substring(0, _m_comboIndex + 1);
             Issuse(ref command);
