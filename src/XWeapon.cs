@@ -11,7 +11,7 @@ public class XWeapon : MonoBehaviour
     public XWeaponSkin m_RightHand;
     private XWeaponSkin _m_LeftHand;
     private XWeaponSkin _m_RightHand;
-    public Element m_element = null;
+    public Element m_element = Element.FIRE;
     public XSkill m_skill = null;
     public XAttackData[] m_attackData = null;
     public AudioClip[] m_audioData = null;

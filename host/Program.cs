@@ -1,0 +1,114 @@
+// The start: does the engine's part for the game's scripts (builds the scenes, runs frames of 1/30 s, feeds typed input).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+public static class Host
+{
+    public const float Frame = 1f / 30f;
+
+    public static void Start(string scene = null, IList<string> bundles = null)
+    {
+        Engine.Reset();
+        Scenes.Register();
+        Battle.Register();
+        TestScenes.Register();
+        if (scene == null)
+            Scenes.First(bundles ?? new string[0]);
+        else
+            Application.LoadLevel(scene);
+        Engine.Step(Frame);
+    }
+
+    public static void Run(float seconds)
+    {
+        for (int i = Mathf.RoundToInt(seconds / Frame); i > 0; i--)
+            Engine.Step(Frame);
+    }
+
+    public static void Execute(string line, TextWriter output)
+    {
+        string[] a = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+        if (a.Length == 0 || a[0].StartsWith("#"))
+            return;
+        switch (a[0])
+        {
+            case "tap":
+                UIManager.HostTap(a[1]);
+                Engine.Step(Frame);
+                break;
+            case "drag":
+                UIManager.HostDrag(a[1], F(a[2]), F(a[3]), F(a[4]));
+                do Engine.Step(Frame); while (UIManager.HostDragging);
+                break;
+            case "slide":
+                UIManager.HostSlide(a[1], F(a[2]));
+                Engine.Step(Frame);
+                break;
+            case "key":
+                KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), a[1], true);
+                Engine.SetKey(key, true);
+                Engine.Step(Frame);
+                Engine.SetKey(key, false);
+                Engine.Step(Frame);
+                break;
+            case "axis":
+                Engine.SetAxis("Horizontal", F(a[1]));
+                Engine.SetAxis("Vertical", F(a[2]));
+                break;
+            case "wait":
+                Run(F(a[1]));
+                break;
+            case "screen":
+                foreach (string s in UIManager.ScreenText())
+                    output.WriteLine(s);
+                foreach (string s in Engine.ScreenText)
+                    output.WriteLine(s);
+                break;
+            case "quit":
+                if (XMain.instance != null)
+                    XMain.instance.AppQuit();
+                else
+                    Application.Quit();
+                for (int i = 0; i < 300 && !Engine.QuitRequested; i++)
+                    Engine.Step(Frame);
+                break;
+            default:
+                output.WriteLine("unknown command: " + line);
+                break;
+        }
+    }
+
+    static float F(string s)
+    {
+        return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    public static void Main(string[] args)
+    {
+        string scene = null;
+        List<string> bundles = new List<string>();
+        for (int i = 0; i + 1 < args.Length; i += 2)
+        {
+            if (args[i] == "--scene")
+                scene = args[i + 1];
+            else if (args[i] == "--bundle")
+                bundles.Add(args[i + 1]);
+        }
+        Start(scene, bundles);
+        string line;
+        while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            Console.WriteLine("> " + line);
+            try
+            {
+                Execute(line, Console.Out);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("error: " + e.Message);
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+public enum AnimState
+{
+	NORMAL,
+	ATTACK,
+	HIT,
+	DEATH
+}

@@ -1,0 +1,5 @@
+public enum BundleType
+{
+	NON_BUNDLE,
+	AUDIO_BUNDLE
+}

@@ -1,0 +1,10 @@
+// The values are the panel indices that XMainPanelOperator.SetupPanelIndex sets.
+public enum EPanels
+{
+	NONEPanel = 0,
+	LogoPanel = 1,
+	LoadingPanel = 2,
+	LoginPanel = 3,
+	LobbyPanel = 4,
+	BattlePanel = 5
+}

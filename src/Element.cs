@@ -1,0 +1,13 @@
+public enum Element
+{
+	FIRE,
+	WIND,
+	WATER,
+	LIGHT
+}
+
+// XBaseTreasure and XElementTreasure import this namespace; the enum itself is global, so the
+// files without the using directive see the same type.
+namespace ProjectX.Element
+{
+}

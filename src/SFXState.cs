@@ -1,0 +1,7 @@
+public enum SFXState
+{
+	NonState,
+	BirthState,
+	StandState,
+	DeathState
+}

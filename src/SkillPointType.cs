@@ -1,0 +1,7 @@
+public enum SkillPointType
+{
+	CON,
+	DEX,
+	INT,
+	STR
+}

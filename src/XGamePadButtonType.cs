@@ -1,0 +1,8 @@
+public enum XGamePadButtonType
+{
+	NON,
+	DIRECTION_PAD,
+	ATTACK,
+	SKILL_1,
+	MENU
+}

@@ -1,0 +1,40 @@
+// Stand-in for UnityEngine's SystemInfo, Handheld, AndroidInput and Java bridge (the engine is not available here): plain device state, no device.
+using System;
+
+namespace UnityEngine
+{
+    public static class SystemInfo
+    {
+        public static string deviceModel { get { return "PC"; } }
+    }
+
+    public static class Handheld
+    {
+        internal static int s_vibrations;
+        public static void Vibrate() { s_vibrations++; }
+    }
+
+    public static class AndroidInput
+    {
+        internal static Touch[] s_secondary = new Touch[0];
+        public static bool secondaryTouchEnabled { get { return false; } }
+        public static int touchCountSecondary { get { return s_secondary.Length; } }
+        public static Touch GetSecondaryTouch(int index) { return s_secondary[index]; }
+    }
+
+    // No Java here: objects answer with a fresh handle for object results and the default value otherwise.
+    public class AndroidJavaObject : IDisposable
+    {
+        public AndroidJavaObject(string className, params object[] args) { }
+        public T Call<T>(string methodName, params object[] args) { return Result<T>(); }
+        public T Get<T>(string fieldName) { return Result<T>(); }
+        public T GetStatic<T>(string fieldName) { return Result<T>(); }
+        public void Dispose() { }
+        static T Result<T>() { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("") : default(T); }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+}
