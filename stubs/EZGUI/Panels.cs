@@ -36,7 +36,8 @@ public class UIPanelBase : MonoBehaviour
         Run(false, true, false);
     }
 
-    // A bring-in activates the panel; a panel that cannot run frames (not active in the hierarchy) ends at once.
+    // A bring-in activates the panel with its content (panels inside it keep their own state); a panel that
+    // cannot run frames (not active in the hierarchy) ends at once.
     internal void Run(bool bringIn, bool forward, bool immediate)
     {
         _running = new EZTransition((bringIn ? "Bring In " : "Dismiss ") + (forward ? "Forward" : "Back"));
@@ -44,11 +45,25 @@ public class UIPanelBase : MonoBehaviour
         _endTime = Time.realtimeSinceStartup + transitionTime;
         if (bringIn)
         {
+            ActivateContent(transform);
             gameObject.SetActive(true);
         }
         if (immediate || !gameObject.activeInHierarchy)
         {
             End();
+        }
+    }
+
+    private static void ActivateContent(Transform t)
+    {
+        for (int i = 0; i < t.childCount; i++)
+        {
+            Transform c = t.GetChild(i);
+            if (c.GetComponent<UIPanelBase>() == null)
+            {
+                c.gameObject.SetActive(true);
+                ActivateContent(c);
+            }
         }
     }
 

@@ -281,22 +281,21 @@ namespace UnityEngine
             }
         }
 
-        // The parameter is picked by the first receiver's parameter type: the event itself, int,
-        // float, string or an Object; null for a receiver without parameters.
+        // The parameter is picked by the parameter type of the first receiver that takes one (the
+        // method SendMessage will call): the event itself, int, float, string or an Object.
         object EventArgument(AnimationEvent e)
         {
             foreach (Component c in GetComponents<Component>())
-                for (Type t = c.GetType(); t != null; t = t.BaseType)
-                    foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        if (m.Name != e.functionName || m.GetParameters().Length != 1) continue;
-                        Type p = m.GetParameters()[0].ParameterType;
-                        if (p == typeof(AnimationEvent)) return e;
-                        if (p == typeof(int)) return e.intParameter;
-                        if (p == typeof(float)) return e.floatParameter;
-                        if (p == typeof(string)) return e.stringParameter;
-                        if (typeof(Object).IsAssignableFrom(p)) return e.objectReferenceParameter;
-                    }
+            {
+                MethodInfo m = Engine.Method(c.GetType(), e.functionName);
+                if (m == null || m.GetParameters().Length == 0) continue;
+                Type p = m.GetParameters()[0].ParameterType;
+                if (p == typeof(AnimationEvent)) return e;
+                if (p == typeof(int)) return e.intParameter;
+                if (p == typeof(float)) return e.floatParameter;
+                if (p == typeof(string)) return e.stringParameter;
+                if (typeof(Object).IsAssignableFrom(p)) return e.objectReferenceParameter;
+            }
             return null;
         }
 
