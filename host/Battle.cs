@@ -223,9 +223,15 @@ static class Battle
     static SkinnedMeshRenderer Mesh(Transform t, string material)
     {
         SkinnedMeshRenderer mesh = t.gameObject.AddComponent<SkinnedMeshRenderer>();
-        mesh.sharedMaterial = new Material(Shader.Find("Diffuse"));
-        mesh.sharedMaterial.name = material;
+        mesh.sharedMaterial = Mat(material, "Diffuse");
         return mesh;
+    }
+
+    static Material Mat(string name, string shader)
+    {
+        Material mat = new Material(Shader.Find(shader));
+        mat.name = name;
+        return mat;
     }
 
     // A combo of one step per command (A, AA ...); a player weapon also has hand skins with trails and an element skill.
@@ -306,7 +312,7 @@ static class Battle
         GameObject go = new GameObject(name);
         XMotionTrail trail = go.AddComponent<XMotionTrail>();
         trail.m_turnOn = false;
-        trail.m_material = new Material(Shader.Find("Particles/Additive"));
+        trail.m_material = Mat(name + "_Trail", "Particles/Additive");
         trail.m_refEndPoint = new Vector3(0f, 0f, 1f);
         return go.AddComponent<XWeaponSkin>();
     }
@@ -357,6 +363,7 @@ static class Battle
         ps.loop = loop;
         ps.duration = length;
         ps.startLifetime = 0.1f;
+        go.GetComponent<ParticleSystemRenderer>().sharedMaterial = Mat(name, "Particles/Additive");
         return go.GetComponent<Animation>();
     }
 

@@ -35,15 +35,15 @@ public static class Host
         switch (a[0])
         {
             case "tap":
-                UIManager.HostTap(a[1]);
+                Found(UIManager.HostTap(a[1]), a[1], output);
                 Engine.Step(Frame);
                 break;
             case "drag":
-                UIManager.HostDrag(a[1], F(a[2]), F(a[3]), F(a[4]));
+                Found(UIManager.HostDrag(a[1], F(a[2]), F(a[3]), F(a[4])), a[1], output);
                 do Engine.Step(Frame); while (UIManager.HostDragging);
                 break;
             case "slide":
-                UIManager.HostSlide(a[1], F(a[2]));
+                Found(UIManager.HostSlide(a[1], F(a[2])), a[1], output);
                 Engine.Step(Frame);
                 break;
             case "key":
@@ -78,6 +78,12 @@ public static class Host
                 output.WriteLine("unknown command: " + line);
                 break;
         }
+    }
+
+    static void Found(bool found, string name, TextWriter output)
+    {
+        if (!found)
+            output.WriteLine("no control named " + name);
     }
 
     static float F(string s)

@@ -88,9 +88,11 @@ public static class Scenes
         Button("GooglePlayButton", start.transform, startOp, "GoGooglePlay");
         Button("OptionsButton", start.transform, login, "GoToOptionScreen");
         login.m_StartPanel = startOp;
-        go.GetComponent<UIPanelManager>().initialPanel = start;
 
-        Transform slots = Panel("DataSlotScreen", t, 1).transform;
+        // No script brings in sub-panel 1, so the data slots are the initial panel; SlotsBackButton leads to the start screen.
+        UIPanel slotPanel = Panel("DataSlotScreen", t, 1);
+        go.GetComponent<UIPanelManager>().initialPanel = slotPanel;
+        Transform slots = slotPanel.transform;
         login.m_slotButSet = new XSlotButtonSet[4];
         for (int i = 0; i < 4; i++)
         {
@@ -174,8 +176,14 @@ public static class Scenes
     static void BattlePanel(Transform op)
     {
         GameObject go = Obj("BattlePanelOperator", Panel("BattlePanel", op).transform, typeof(XBattlePanelOpeartor), typeof(UIPanelManager));
-        XHUD hud = Add<XHUD>("HUD", go.transform);
+        // XInfoBar shares the HUD object and comes first, so its Awake has run when XHUD.OnEnable clears it.
+        XHUD hud = Obj("HUD", go.transform, typeof(XInfoBar), typeof(XHUD)).GetComponent<XHUD>();
         Transform h = hud.transform;
+        Add<PackedSprite>("Head", h);
+        foreach (string name in new[] { "LV", "HP", "MP" })
+            Text(name, h);
+        foreach (string name in new[] { "HpBar", "MpBar", "ExpBar" })
+            Add<UIProgressBar>(name, h);
         hud.m_progressBar = Asset<XProgressBar>("HostArt/ProgressBar");
         Text("Round", h, "Round 1");
         Text("EnemyCount", h, "0/0");
@@ -228,13 +236,6 @@ public static class Scenes
         Transform combo = Panel("ComboPanel", h).transform;
         Text("Combo", combo);
         Text("Combo_", combo);
-
-        Transform info = Add<XInfoBar>("InfoBar", h).transform;
-        Add<PackedSprite>("Head", info);
-        foreach (string name in new[] { "LV", "HP", "MP" })
-            Text(name, info);
-        foreach (string name in new[] { "HpBar", "MpBar", "ExpBar" })
-            Add<UIProgressBar>(name, info);
 
         Transform board = Add<XMessageBoard>("MessageBoard", h).transform;
         foreach (string name in new[] { "Round1Panel", "NextRoundPanel", "ReadyPanel", "FightPanel", "YouWinPanel", "YouLosePanel" })
@@ -307,7 +308,9 @@ public static class Scenes
 
     static XButton XBtn(string name, Transform parent, MonoBehaviour script, string method)
     {
-        return Button(name, parent, script, method).gameObject.AddComponent<XButton>();
+        XButton b = Button(name, parent, script, method).gameObject.AddComponent<XButton>();
+        b.m_butIcons = new PackedSprite[0];
+        return b;
     }
 
     static UISlider Slider(string name, Transform parent, MonoBehaviour script, string method)

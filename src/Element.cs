@@ -1,8 +1,8 @@
 public enum Element
 {
 	FIRE,
-	WIND,
 	WATER,
+	WIND,
 	LIGHT
 }
 

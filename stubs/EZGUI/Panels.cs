@@ -9,11 +9,18 @@ public class UIPanelBase : MonoBehaviour
     private EZTransitionCompleteDelegate _tempDelegates;
     private EZTransition _running;
     private bool _bringingIn;
+    private bool _shown;
     private float _endTime;
 
     internal bool IsTransitioning
     {
         get { return _running != null; }
+    }
+
+    // Brought in and not dismissed since.
+    internal bool Shown
+    {
+        get { return _shown; }
     }
 
     internal bool IsDismissing
@@ -42,6 +49,7 @@ public class UIPanelBase : MonoBehaviour
     {
         _running = new EZTransition((bringIn ? "Bring In " : "Dismiss ") + (forward ? "Forward" : "Back"));
         _bringingIn = bringIn;
+        _shown = bringIn;
         _endTime = Time.realtimeSinceStartup + transitionTime;
         if (bringIn)
         {

@@ -30,7 +30,7 @@ public class UIManager : MonoBehaviour
         return HostDragging;
     }
 
-    // PRESS then TAP to an active, enabled control with that object name; the device position is its world position.
+    // PRESS then TAP to an active, enabled control on screen with that object name; the device position is its world position.
     public static bool HostTap(string controlName)
     {
         UIControl c = FindControl(controlName);
@@ -76,7 +76,7 @@ public class UIManager : MonoBehaviour
         foreach (Object o in FindObjectsOfType(typeof(UIControl)))
         {
             UIControl c = (UIControl)o;
-            if (c.name == controlName && c.gameObject.activeInHierarchy && c.controlIsEnabled)
+            if (c.name == controlName && c.gameObject.activeInHierarchy && c.controlIsEnabled && Reachable(c.transform))
             {
                 return c;
             }
@@ -114,7 +114,7 @@ public class UIManager : MonoBehaviour
         }
     }
 
-    // Every shown panel by name, and under it (indented) its shown texts, buttons, bars, sliders, toggles, lists and list items.
+    // Every panel on screen by name, and under it (indented) its shown texts, buttons, bars, sliders, toggles, lists and list items.
     public static List<string> ScreenText()
     {
         List<string> lines = new List<string>();
@@ -138,7 +138,7 @@ public class UIManager : MonoBehaviour
             UIPanelBase sub = m as UIPanelBase;
             if (sub != null)
             {
-                if (sub != panel && OwnerPanel(sub.transform.parent) == panel)
+                if (sub != panel && sub.Shown && OwnerPanel(sub.transform.parent) == panel)
                 {
                     WritePanel(sub, indent, lines);
                 }
@@ -152,6 +152,19 @@ public class UIManager : MonoBehaviour
                 }
             }
         }
+    }
+
+    // A panel inside another panel is on screen once brought in (until dismissed); an outermost one whenever active.
+    private static bool Reachable(Transform t)
+    {
+        for (UIPanelBase p = OwnerPanel(t); p != null; p = OwnerPanel(p.transform.parent))
+        {
+            if (!p.Shown && OwnerPanel(p.transform.parent) != null)
+            {
+                return false;
+            }
+        }
+        return true;
     }
 
     private static UIPanelBase OwnerPanel(Transform t)

@@ -72,6 +72,7 @@ namespace UnityEngine
                 foreach (Type need in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
                     if (need != null && GetComponent(need) == null) AddComponent(need);
             Component c = Attach((Component)Activator.CreateInstance(type, true));
+            FillSerialized(c, type, 0);
             c.Refresh();
             return c;
         }

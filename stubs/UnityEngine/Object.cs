@@ -172,6 +172,28 @@ namespace UnityEngine
             }
         }
 
+        // A scene or prefab object comes out of the serializer with empty strings, arrays, lists
+        // and [Serializable] values where its fields were left null.
+        internal static void FillSerialized(object o, Type type, int depth)
+        {
+            for (Type ty = type; !IsBase(ty) && !IsEngineType(ty); ty = ty.BaseType)
+                foreach (FieldInfo f in ty.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    Type t = f.FieldType;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !Serializable(t) || typeof(Object).IsAssignableFrom(t)
+                        || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(o) != null) continue;
+                    if (t == typeof(string)) f.SetValue(o, "");
+                    else if (t.IsArray) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
+                    else if (t.IsGenericType) f.SetValue(o, Activator.CreateInstance(t));
+                    else if (t.IsClass && !IsEngineType(t) && depth < 7)
+                    {
+                        object n = NewInstance(t);
+                        FillSerialized(n, t, depth + 1);
+                        f.SetValue(o, n);
+                    }
+                }
+        }
+
         static object CopyValue(object v, Dictionary<object, object> map, int depth)
         {
             if (v == null) return null;
