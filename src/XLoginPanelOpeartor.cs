@@ -205,6 +205,11 @@ public class XLoginPanelOpeartor : XBasePanelOperator {
             }
         }
         panelManager.BringInImmediate(startIndex);
+        // Each slot button shows the state loaded from the saved data.
+        for (int i = 0; i < m_slotButSet.Length; i++)
+        {
+            m_slotButSet[i].SetButton(XMain.instance.commonData.GetDataSolt(i));
+        }
     }
 
     protected override void Awake()

@@ -1479,6 +1479,12 @@ public class XVirtualGamePad : MonoBehaviour
 	protected void OnDisable()
 	{
 		_m_directionPad = Vector3.zero;
+		// LateUpdate does not run while disabled, so a press read just before (such as MENU,
+		// which disables the pad) is cleared here rather than read again after it comes back.
+		foreach (XButtonState state in _m_buttonStateTable.Values)
+		{
+			state.Clear();
+		}
 	}
     #endregion IMPLEMENT_PARENT'S_VIRTUAL_FUNCTION
     

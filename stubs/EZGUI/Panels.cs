@@ -184,7 +184,7 @@ public class UIPanelManager : MonoBehaviour
             Debug.LogWarning(name + ": no panel with index " + index);
             return;
         }
-        if (p == _current && p.gameObject.activeSelf && !p.IsDismissing)
+        if (!immediate && p == _current && p.gameObject.activeSelf && !p.IsDismissing)
         {
             return;
         }

@@ -211,7 +211,15 @@ public class UIManager : MonoBehaviour
         string off = ((s is UIControl) && !((UIControl)s).controlIsEnabled) ? " (off)" : "";
         if (s is UIButton)
         {
-            return "button " + m.name + off;
+            string icons = "";
+            foreach (PackedSprite icon in s.GetComponentsInChildren<PackedSprite>())
+            {
+                if (!icon.hidden && icon.transform.parent == s.transform)
+                {
+                    icons += " [" + icon.name + "]";
+                }
+            }
+            return "button " + m.name + off + icons;
         }
         if (s is UIListItem)
         {
