@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 static class Battle
 {
@@ -13,8 +12,8 @@ static class Battle
         Engine.RegisterScene("Prototype", Prototype);
         foreach (string name in new[] { "8000001", "8003001", "WuBaJing" })
             Prefab("Unit/" + name, go => Unit(go, 1, 1, 6f, 0, Skill("Whirlwind", "1", 0.3f)));
-        Prefab("Unit/Minion", go => Unit(go, 2, 1, 4f, 60));
-        Prefab("Unit/MinionLeader", go => Unit(go, 4, 2, 3.5f, 150));
+        Prefab("Unit/Minion", go => Unit(go, 1, 1, 4f, 60));
+        Prefab("Unit/MinionLeader", go => Unit(go, 3, 2, 3.5f, 150));
         foreach (string name in new[] { "WuBaJingSkin1", "WuBaJingSkin2", "ChinaFishSkin1_1", "ChinaFishSkin2_1", "ChinaFishSkin2_2" })
             Prefab("UnitSkin/" + name, Skin);
         Prefab("Weapon/Stick_2", go => Weapon(go, Element.FIRE, 12, 4, false, true, "Blaze", "A", "AA", "AAA", "AAAA"));
@@ -23,13 +22,8 @@ static class Battle
         Prefab("Weapon/Claw_1", go => Weapon(go, Element.WIND, 2, 0, false, false, null, "A"));
         Prefab("Weapon/Claw_2", go => Weapon(go, Element.WIND, 4, 2, false, false, null, "A", "AA"));
 
-        Prefab("Sfx/Hit", go => Sfx(go, 0.3f, 0f, 0f));
-        Prefab("Sfx/Slash", go => Sfx(go, 0.3f, 0f, 0f));
-        Prefab("Sfx/Swing", go => Sfx(go, 0.2f, 0f, 0f));
-        Prefab("Sfx/SkillBurst", go => Sfx(go, 0.5f, 0f, 0f));
-        Prefab("Sfx/LevelUp", go => Sfx(go, 1f, 0f, 0f));
-        Prefab("Sfx/Death", go => Sfx(go, 0.5f, 0f, 0f));
-        Prefab("Sfx/Poof", go => Sfx(go, 0.4f, 0f, 0f));
+        foreach (string name in new[] { "Hit", "Slash", "Swing", "SkillBurst", "LevelUp", "Death", "Poof" })
+            Prefab("Sfx/" + name, go => Sfx(go, 0.4f, 0f, 0f));
         Prefab("Sfx/TreasureGlow", go => Sfx(go, 0f, 1f, 0.3f));
         Prefab("Sfx/BuffAura", go => Sfx(go, 0.3f, 1f, 0.3f));
 
@@ -184,6 +178,9 @@ static class Battle
         Transform spine = Child(pelvis, "Bip01 Spine", 0f, 0.3f, 0f), head = Child(spine, "Bip01 Head", 0f, 0.6f, 0f);
         Transform lh = Child(spine, "Bip01 L Hand", -0.5f, 0f, 0.3f), rh = Child(spine, "Bip01 R Hand", 0.5f, 0f, 0.3f);
         XSkin skin = go.AddComponent<XSkin>();
+        XEquipmentAttribute attr = go.AddComponent<XEquipmentAttribute>();
+        attr.m_properties.m_HP = 40f;
+        attr.m_properties.m_MP = 0f;
         go.GetComponent<XDrawSkeleton>().m_root = bip;
         skin.m_refPointList = new[]
         {
@@ -239,7 +236,7 @@ static class Battle
     {
         XEquipmentAttribute attr = player ? go.AddComponent<XWeaponAttribute>() : go.AddComponent<XEquipmentAttribute>();
         XWeapon weapon = go.AddComponent<XWeapon>();
-        attr.m_properties.m_HP = player ? 50f : 0f;
+        attr.m_properties.m_HP = 0f;
         attr.m_properties.m_MP = 0f;
         attr.m_properties.m_PD = pd;
         attr.m_properties.m_MD = md;
@@ -263,16 +260,17 @@ static class Battle
         weapon.m_skill.m_attackData.m_hitFreeze = true;
     }
 
-    // Clip events: trail, swing sound, effect, hit frame; a combo step opens the combo window, the finisher shakes the camera.
+    // Clip events: trail, swing sound, effect, hit frame; a combo step then opens the combo window (its last event, as a
+    // clip fading out under the next step still fires what lies ahead of it), the finisher shakes the camera.
     static XAttackData Step(string tag, string command, string swing, bool combo, bool finisher)
     {
         List<AnimationEvent> events = new List<AnimationEvent>
         {
             Ev("PlayWeaponTrail", 0.05f, 1), Ev("PlayAudio", 0.1f, swing), Ev("PlaySFX", 0.15f, 0),
-            Ev("PlayWeaponAttack", 0.25f), Ev("PlayWeaponTrail", 0.45f, 0),
+            Ev("PlayWeaponAttack", 0.25f), Ev("PlayWeaponTrail", 0.28f, 0),
         };
         if (combo)
-            events.AddRange(new[] { Ev("EnableCombo", 0.3f, 1), Ev("EnableCombo", 0.55f, 0) });
+            events.Add(Ev("EnableCombo", 0.3f, 1));
         if (finisher)
             events.AddRange(new[] { Ev("WeaponTrailStartOffset", 0.05f, 0.2f), Ev("WeaponTrailEndOffset", 0.05f, 0.4f), Ev("ShakeCamera", 0.25f, 0.2f) });
         XAttackData data = new XAttackData();

@@ -36,6 +36,10 @@ public class XBuffManager : MonoBehaviour  {
 
   public void ClearAll()
   {
+    foreach(XBuff buff in GetComponentsInChildren<XBuff>(true))
+    {
+      Delete(buff);
+    }
   }
   #endregion
   

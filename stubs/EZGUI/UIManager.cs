@@ -6,7 +6,10 @@ using UnityEngine;
 public class UIManager : MonoBehaviour
 {
     private static UIManager _instance;
+    private static GameObject _dragObject;
     private static UIControl _dragControl;
+    private static Vector2 _touchStart;
+    private static bool _touchEnded;
     private static Vector3 _dragStart;
     private static Vector3 _dragMove;
     private static Vector3 _dragLast;
@@ -21,13 +24,13 @@ public class UIManager : MonoBehaviour
 
     public static bool HostDragging
     {
-        get { return _dragControl != null; }
+        get { return _dragObject != null; }
     }
 
-    // The host's pointer is on a control only while a drag runs.
+    // The host's finger is on a control only while it drags one.
     public bool DidPointerHitUI(int id)
     {
-        return HostDragging;
+        return _dragControl != null;
     }
 
     // PRESS then TAP to an active, enabled control on screen with that object name; the device position is its world position.
@@ -43,16 +46,21 @@ public class UIManager : MonoBehaviour
         return true;
     }
 
-    // Update then sends PRESS, DRAG each frame spreading (dx, dy) over the seconds of unscaled time, then RELEASE.
-    public static bool HostDrag(string controlName, float dx, float dy, float seconds)
+    // A drag is a finger on the screen (Input.touches) from the named object's screen position, moving (dx, dy) pixels
+    // over the seconds of unscaled time; on a control, Update also sends PRESS, DRAG each frame, then RELEASE.
+    public static bool HostDrag(string objectName, float dx, float dy, float seconds)
     {
-        UIControl c = FindControl(controlName);
-        if (c == null)
+        UIControl c = FindControl(objectName);
+        GameObject go = c != null ? c.gameObject : GameObject.Find(objectName);
+        if (go == null)
         {
             return false;
         }
+        Camera cam = _instance != null ? _instance.GetComponentInChildren<Camera>() : null;
+        _touchStart = cam != null ? cam.WorldToScreenPoint(go.transform.position) : go.transform.position;
+        _dragObject = go;
         _dragControl = c;
-        _dragStart = _dragLast = c.transform.position;
+        _dragStart = _dragLast = go.transform.position;
         _dragMove = new Vector3(dx, dy, 0f);
         _dragSeconds = seconds;
         _dragPressed = false;
@@ -91,8 +99,13 @@ public class UIManager : MonoBehaviour
 
     protected void Update()
     {
+        if (_touchEnded)
+        {
+            _touchEnded = false;
+            Engine.SetTouches(null);
+        }
         UIControl c = _dragControl;
-        if (c == null)
+        if (_dragObject == null)
         {
             return;
         }
@@ -100,18 +113,39 @@ public class UIManager : MonoBehaviour
         {
             _dragPressed = true;
             _dragStartTime = Time.realtimeSinceStartup;
-            c.Send(POINTER_INFO.INPUT_EVENT.PRESS, _dragStart, Vector3.zero);
+            Finger(TouchPhase.Began, _touchStart);
+            if (c != null)
+            {
+                c.Send(POINTER_INFO.INPUT_EVENT.PRESS, _dragStart, Vector3.zero);
+            }
             return;
         }
         float f = _dragSeconds <= 0f ? 1f : Mathf.Clamp01((Time.realtimeSinceStartup - _dragStartTime) / _dragSeconds);
         Vector3 pos = _dragStart + _dragMove * f;
-        c.Send(POINTER_INFO.INPUT_EVENT.DRAG, pos, pos - _dragLast);
+        Finger(f >= 1f ? TouchPhase.Ended : TouchPhase.Moved, _touchStart + (Vector2)(_dragMove * f));
+        if (c != null)
+        {
+            c.Send(POINTER_INFO.INPUT_EVENT.DRAG, pos, pos - _dragLast);
+        }
         _dragLast = pos;
         if (f >= 1f)
         {
+            _dragObject = null;
             _dragControl = null;
-            c.Send(POINTER_INFO.INPUT_EVENT.RELEASE, pos, Vector3.zero);
+            _touchEnded = true;
+            if (c != null)
+            {
+                c.Send(POINTER_INFO.INPUT_EVENT.RELEASE, pos, Vector3.zero);
+            }
         }
+    }
+
+    private static void Finger(TouchPhase phase, Vector2 position)
+    {
+        Touch t = new Touch();
+        t.phase = phase;
+        t.position = position;
+        Engine.SetTouches(new Touch[] { t });
     }
 
     // Every panel on screen by name, and under it (indented) its shown texts, buttons, bars, sliders, toggles, lists and list items.

@@ -40,5 +40,17 @@ namespace UnityEngine
             Transform t = transform;
             return t.position + t.right * (vx * halfHeight * aspect) + t.up * (vy * halfHeight) + t.forward * position.z;
         }
+
+        // The inverse: a world point gives screen pixels (x, y) and its distance z in front of the camera.
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Rect r = pixelRect;
+            Transform t = transform;
+            Vector3 d = position - t.position;
+            float z = Vector3.Dot(d, t.forward);
+            float halfHeight = orthographic ? orthographicSize : z * (float)System.Math.Tan(fieldOfView * System.Math.PI / 360.0);
+            float vx = Vector3.Dot(d, t.right) / (halfHeight * aspect), vy = Vector3.Dot(d, t.up) / halfHeight;
+            return new Vector3(r.x + (vx + 1f) * 0.5f * r.width, r.y + (vy + 1f) * 0.5f * r.height, z);
+        }
     }
 }

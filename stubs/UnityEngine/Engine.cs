@@ -52,7 +52,7 @@ namespace UnityEngine
             Caching.CleanCache();
         }
 
-        // One frame: Start for new scripts, Update, coroutines, physics, LateUpdate, OnGUI, deferred destroys, level load.
+        // One frame: Start for new scripts, physics, Update, coroutines, LateUpdate, OnGUI, deferred destroys, level load.
         public static void Step(float dt = 1f / 30f)
         {
             Time.Advance(dt);
@@ -67,10 +67,10 @@ namespace UnityEngine
                         Send(c, "Start");
                     }
             }
+            Physics.Simulate();
             Pass("Update");
             foreach (Component c in s_components.ToArray())
                 if (c is MonoBehaviour mb && mb.m_routines.Count > 0) mb.RunCoroutines();
-            Physics.Simulate();
             Pass("LateUpdate");
             ScreenText.Clear();
             Pass("OnGUI");
