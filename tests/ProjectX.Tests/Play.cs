@@ -6,10 +6,16 @@ using Xunit;
 // Starts the game through the host, as `dotnet run --project host` does, and types commands.
 static class Play
 {
-    public static void Start(string scene = null)
+    public static void Start(string scene = null, params string[] bundles)
     {
         UnityEngine.PlayerPrefs.DeleteAll();
-        Host.Start(scene);
+        Host.Start(scene, bundles);
+    }
+
+    // A second start: keeps what is saved in PlayerPrefs.
+    public static void Restart()
+    {
+        Host.Start();
     }
 
     public static string Do(params string[] commands)
