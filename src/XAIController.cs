@@ -458,7 +458,7 @@ public class XAIController : MonoBehaviour
     }
 
     /// <summary>
-    /// Finds the closest Player-tagged object to the target and returns its squared distance; with
+    /// Finds the closest Player-tagged object to the target and returns its distance; with
     /// no players it returns infinity and a null unit.
     /// </summary>
     internal float CalPriorityOne(out XUnit u)

@@ -6,8 +6,8 @@ public class AnimationControllerTests
     [Fact]
     public void AttackClipGoesToAttackAndBackToNormal()
     {
-        Play.Start();
-        XUnit unit = Units.Npc("Minion");
+        Game.Login();
+        XUnit unit = Units.Minion();
         Play.Do("wait 0.1");
         Assert.Equal(AnimState.NORMAL, unit.animaitonController.currentState);
         unit.IssueAttackOrder(XAttackType.LIGHT_ATTACK);
@@ -21,8 +21,8 @@ public class AnimationControllerTests
     [Fact]
     public void DeathClipEndsWithTheEndEventOnce()
     {
-        Play.Start();
-        XUnit unit = Units.Npc("Minion"), attacker = Units.Npc("Leader");
+        Game.Login();
+        XUnit unit = Units.Minion(), attacker = Units.Minion(3f);
         int ends = 0;
         unit.animaitonController.deathState.m_theEndEvent += () => ends++;
         XAttackData blow = new XAttackData();
@@ -38,14 +38,29 @@ public class AnimationControllerTests
     }
 }
 
-// Units made as a round makes them: the NPC info instantiates the unit, equips its skin and weapon.
+// Units made as a round makes them: an NPC info instantiates the unit and equips its skin and weapon. They are
+// made after Game.Login, since the login scene's load would destroy them.
 static class Units
 {
-    public static XUnit Npc(string info, float z = 0f, string tag = "Untagged")
+    public static T Load<T>(string path) where T : Component
     {
-        XUnit unit = ((GameObject)Resources.Load("Npc/" + info)).GetComponent<XNPCInfo>().InstantiateUnit();
-        unit.transform.position = new Vector3(0f, 0f, z);
-        unit.tag = tag;
-        return unit;
+        return ((GameObject)Resources.Load(path)).GetComponent<T>();
+    }
+
+    public static XUnit Make(string unit, string skin, string weapon, float z = 0f, string tag = "Untagged")
+    {
+        XNPCInfo info = new GameObject("Info").AddComponent<XNPCInfo>();
+        info.m_unit = Load<XUnit>("Unit/" + unit);
+        info.m_skin = Load<XSkin>("UnitSkin/" + skin);
+        info.m_weapon = Load<XWeapon>("Weapon/" + weapon);
+        XUnit made = info.InstantiateUnit();
+        made.transform.position = new Vector3(0f, 0f, z);
+        made.tag = tag;
+        return made;
+    }
+
+    public static XUnit Minion(float z = 0f, string tag = "Untagged")
+    {
+        return Make("Minion", "ChinaFishSkin1_1", "Claw_1", z, tag);
     }
 }
