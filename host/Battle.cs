@@ -85,7 +85,7 @@ static class Battle
         };
         rules.m_levelUpSFX = Load<XSFX>("Sfx/LevelUp");
         rules.m_deathSFX = Load<XSFX>("Sfx/Death");
-        // The bands follow XGameRuleManager.CreateTreasure: HP 0-14, MP 15-34, money 35-59, element 60-84.
+        // The bands follow XGameRuleManager.CreateTreasure: HP 0-14, MP 15-34, money 35-74, element 75-99.
         rules.m_treasures = new[] { Drop("HP", 15), Drop("MP", 20), Drop("Money", 40), Drop("Element", 45) };
         rules.m_buffInfo = new[]
         {

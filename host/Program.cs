@@ -3,14 +3,16 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public static class Host
 {
     public const float Frame = 1f / 30f;
 
-    public static void Start(string scene = null, IList<string> bundles = null)
+    public static void Start(string scene = null, IList<string> bundles = null, string device = null)
     {
         Engine.Reset();
+        Engine.DeviceModel = device ?? Engine.DeviceModel;
         Scenes.Register();
         Battle.Register();
         TestScenes.Register();
@@ -65,6 +67,7 @@ public static class Host
                     output.WriteLine(s);
                 foreach (string s in Engine.ScreenText)
                     output.WriteLine(s);
+                Units(output);
                 break;
             case "quit":
                 if (XMain.instance != null)
@@ -80,6 +83,27 @@ public static class Host
         }
     }
 
+    // Every active unit: position, HP and animation state; then where the main camera is, and the sounds playing.
+    static void Units(TextWriter output)
+    {
+        foreach (XUnit u in Object.FindObjectsOfType(typeof(XUnit)))
+        {
+            XAnimationController anim = u.animaitonController;
+            output.WriteLine("unit " + u.name + " at " + Round(u.transform.position) + " HP " + (int)u.unitAttributeOp.currentHP + "/"
+                + (int)u.unitAttributeOp.attribute.GetHP() + (anim == null ? "" : " " + anim.currentState + (anim.currentState == AnimState.ATTACK ? " " + anim.attackState.anim : "")));
+        }
+        if (Camera.main != null)
+            output.WriteLine("camera at " + Round(Camera.main.transform.position));
+        List<string> sounds = Engine.Sounds();
+        if (sounds.Count > 0)
+            output.WriteLine("sounds: " + string.Join(", ", sounds));
+    }
+
+    static string Round(Vector3 v)
+    {
+        return "(" + Mathf.RoundToInt(v.x) + ", " + Mathf.RoundToInt(v.y) + ", " + Mathf.RoundToInt(v.z) + ")";
+    }
+
     static void Found(bool found, string name, TextWriter output)
     {
         if (!found)
@@ -93,7 +117,7 @@ public static class Host
 
     public static void Main(string[] args)
     {
-        string scene = null;
+        string scene = null, device = null;
         List<string> bundles = new List<string>();
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
@@ -101,8 +125,10 @@ public static class Host
                 scene = args[i + 1];
             else if (args[i] == "--bundle")
                 bundles.Add(args[i + 1]);
+            else if (args[i] == "--device")
+                device = args[i + 1];
         }
-        Start(scene, bundles);
+        Start(scene, bundles, device);
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
         {

@@ -47,7 +47,11 @@ public static class Scenes
     {
         GameObject ui = Root("UIRoot", typeof(XUI), typeof(UIManager), typeof(XAudio));
         ui.GetComponent<XAudio>().m_audioClips = new List<AudioClip> { Clip("Ready"), Clip("Fight") };
-        Obj("UICamera", ui.transform, typeof(Camera));
+        // An orthographic camera a pixel per unit: world (0, 0) is the screen's centre.
+        Camera uiCamera = Add<Camera>("UICamera", ui.transform);
+        uiCamera.orthographic = true;
+        uiCamera.orthographicSize = Screen.height / 2f;
+        uiCamera.transform.localPosition = new Vector3(0f, 0f, -10f);
         Obj("UIUpperCamera", ui.transform, typeof(Camera));
         XCharLoader loader = Add<XCharLoader>("CharLoader", ui.transform);
         Transform op = Obj("MainPanelOperator", Panel("MainPanel", ui.transform).transform, typeof(XMainPanelOperator), typeof(UIPanelManager)).transform;
@@ -198,7 +202,9 @@ public static class Scenes
         pad.m_pauseBut = XBtn("PauseButton", pad.transform, null, null);
         pad.m_pauseBut.m_gamePadType = XGamePadButtonType.MENU;
         pad.m_panelContainer.m_buttons = new[] { attack, pad.m_skillBut, pad.m_pauseBut };
+        // Lower left, where a new finger takes the pad (the left 45% of the screen).
         XDirectionPadEX dir = Add<XDirectionPadEX>("DirectionPad", pad.transform);
+        dir.transform.localPosition = new Vector3(-Screen.width * 0.35f, -Screen.height * 0.25f, 0f);
         dir.m_centerSprite = Add<PackedSprite>("PadCenter", dir.transform);
         dir.m_dirSprite = Add<PackedSprite>("PadKnob", dir.transform);
         pad.m_panelContainer.m_directionEXPad = dir;
@@ -325,6 +331,7 @@ public static class Scenes
     {
         AudioClip clip = new AudioClip();
         clip.name = name;
+        clip.length = 1f;
         return clip;
     }
 }

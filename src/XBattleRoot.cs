@@ -92,7 +92,9 @@ public class XBattleRoot : MonoBehaviour {
     //-------------------------------------------------------------------------
     private void StopStage() {
         // Rule, buff and effect state is cleared before this object is destroyed, so nothing from
-        // this battle survives into the next stage.
+        // this battle survives into the next stage. The hero is let go first, so its teardown no
+        // longer reaches the HUD.
+        playerController.target = null;
         _m_gameRuleManager.ClearAll();
         XMain.instance.buffManager.ClearAll();
         XMain.instance.sfxManager.ClearAll();

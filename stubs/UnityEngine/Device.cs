@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public static class SystemInfo
     {
-        public static string deviceModel { get { return "PC"; } }
+        public static string deviceModel { get { return Engine.DeviceModel; } }
     }
 
     public static class Handheld
@@ -22,12 +22,13 @@ namespace UnityEngine
         public static Touch GetSecondaryTouch(int index) { return s_secondary[index]; }
     }
 
-    // No Java here: objects answer with a fresh handle for object results and the default value otherwise.
+    // No Java here: objects answer with a fresh handle for object results and the default value otherwise; the
+    // configuration's navigationHidden is 1 (a slide-out game pad is open).
     public class AndroidJavaObject : IDisposable
     {
         public AndroidJavaObject(string className, params object[] args) { }
         public T Call<T>(string methodName, params object[] args) { return Result<T>(); }
-        public T Get<T>(string fieldName) { return Result<T>(); }
+        public T Get<T>(string fieldName) { return fieldName == "navigationHidden" ? (T)(object)1 : Result<T>(); }
         public T GetStatic<T>(string fieldName) { return Result<T>(); }
         public void Dispose() { }
         static T Result<T>() { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("") : default(T); }

@@ -20,6 +20,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> s_methods = new Dictionary<(Type, string), MethodInfo>();
 
         public static bool QuitRequested { get; internal set; }
+        public static string DeviceModel { get; set; } = "PC";
         public static List<string> ScreenText { get; } = new List<string>();
         public static string ResourcesFolder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
@@ -29,6 +30,19 @@ namespace UnityEngine
         public static void SetAxis(string name, float value) { Input.s_axes[name] = value; }
         public static void SetTouches(Touch[] touches) { Input.s_touches = touches ?? new Touch[0]; }
         internal static void AddScreenLine(string line) { ScreenText.Add(line); }
+
+        // The clips sounding now on the active audio sources (played or one-shot).
+        public static List<string> Sounds()
+        {
+            List<string> names = new List<string>();
+            foreach (Component c in s_components)
+                if (c is AudioSource a && a.m_live)
+                {
+                    if (a.isPlaying) names.Add(a.clip.name);
+                    foreach (KeyValuePair<AudioClip, float> shot in a.m_shots) names.Add(shot.Key.name);
+                }
+            return names;
+        }
         internal static bool IsAsset(GameObject go) { return go.m_asset; }
 
         public static void Reset()
@@ -46,6 +60,8 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             QuitRequested = false;
+            DeviceModel = "PC";
+            Random.seed = 0;
             ScreenText.Clear();
             Application.s_loadedLevelName = "";
             PlayerPrefs.Forget();

@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The rules the fight rests on, in a running battle (helpers in BattleTests).
+public class BattleRuleTests
+{
+    static XGameRuleManager Rules { get { return XBattleRoot.instance.gameRuleManager; } }
+    static XUnit Hero { get { return Rules.player; } }
+    static XDataSlot Slot { get { return XMain.instance.commonData.currentDataSlot; } }
+
+    static XUnit FirstEnemy()
+    {
+        Assert.True(BattleTests.Until(300, () => UnityEngine.Object.FindObjectsOfType(typeof(XUnit)).Any(u => ((XUnit)u).tag == "Enemy")));
+        return UnityEngine.Object.FindObjectsOfType(typeof(XUnit)).Cast<XUnit>().First(u => u.tag == "Enemy");
+    }
+
+    // Physical damage (PD less the defence) plus the element's magic damage, times the step's hurt percentage, times 1.5 on a
+    // critical; the critical chance grows with the level (here 40: about 0.7%).
+    [Fact]
+    public void DamageFollowsAttributesAndHurtPercentageAndCriticalIsRare()
+    {
+        PlayerPrefs.DeleteAll();
+        PlayerPrefs.SetInt("STATE0", (int)XDataSlot.State.USED);
+        PlayerPrefs.SetInt("LV0", 40);
+        Play.Restart();
+        Play.Do("wait 6", "tap Slot0", "tap CharPlayButton", "wait 4", "tap LobbyPlayButton", "wait 6", "tap HelpCloseButton", "wait 5");
+        XUnit hero = Hero, enemy = FirstEnemy();
+        XUnitAttributeOperator e = enemy.unitAttributeOp, h = hero.unitAttributeOp;
+        float damage = h.attribute.GetPD() * e.AC() - e.attribute.GetPDR() + h.attribute.GetMD() * e.FireAC() - e.attribute.GetMDR();
+        Assert.InRange(h.Critical(), 0.006f, 0.008f);
+        int hits = 0, crits = 0;
+        foreach (XAttackData step in hero.weapon.m_attackData)
+            BattleTests.Frames(300, () =>
+            {
+                XAttackData data = step;
+                e.currentHP = e.attribute.GetHP();
+                enemy.OnHit(ref hero, ref data);
+                int drop = (int)(e.attribute.GetHP() - e.currentHP);
+                Assert.Contains(drop, new[] { (int)(damage * step.m_hurtPercentage), (int)(damage * 1.5f * step.m_hurtPercentage) });
+                hits++;
+                crits += drop == (int)(damage * step.m_hurtPercentage) ? 0 : 1;
+            });
+        Assert.True(damage > 5f);
+        Assert.InRange(crits, 1, hits / 50);
+    }
+
+    // A press during a step is kept and plays the next step when the step opens its combo window; a press after the step has
+    // ended starts again at the first step; a skill key starts a new command.
+    [Fact]
+    public void ComboInputIsQueuedUntilTheWindowAndRestartsAfterTheStep()
+    {
+        BattleTests.ToFight();
+        Play.Do("tap AttackButton", "wait 0.1", "tap AttackButton");
+        Assert.Equal("AA", Hero.command);
+        Assert.Equal("Stick_2_A", Hero.animaitonController.attackState.anim);
+        Play.Do("wait 0.4");
+        Assert.Equal("Stick_2_AA", Hero.animaitonController.attackState.anim);
+        Play.Do("wait 1.5");
+        Assert.Equal(AnimState.NORMAL, Hero.animaitonController.currentState);
+        Assert.Equal("", Hero.command);
+        Play.Do("tap AttackButton", "wait 1", "tap AttackButton", "wait 0.1");
+        Assert.Equal("Stick_2_A", Hero.animaitonController.attackState.anim);
+        Play.Do("wait 1", "tap SkillButton");
+        Assert.Equal("1", Hero.command);
+    }
+
+    // One spawn each m_duration seconds while fewer than m_totalEnemyOnScreen are up; the round is won when every NPC's death
+    // has been processed.
+    [Fact]
+    public void RoundSpawnsUpToItsCapAndIsWonWhenAllItsNpcsAreDead()
+    {
+        BattleTests.ToHelp();
+        XRound round = Rules.m_rounds[0];
+        round.m_totalEnemyOnScreen = 1;
+        Play.Do("tap HelpCloseButton", "wait 15");
+        Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(XAIController)));
+        int most = 0;
+        List<bool> won = new List<bool>();
+        BattleTests.Fight(200f, () => round.WinningCondition() || Hero.unitAttributeOp.currentHP <= 0, () =>
+        {
+            most = Math.Max(most, UnityEngine.Object.FindObjectsOfType(typeof(XAIController)).Length);
+            won.Add(round.WinningCondition());
+        });
+        Assert.Equal(1, most);
+        Assert.Equal(3, Rules.m_gameResult.totalKill);
+        Assert.True(round.WinningCondition());
+        Assert.DoesNotContain(true, won.Take(won.Count - 20));
+        Assert.Contains("EnemyCount: 3/3", Play.Do("screen"));
+    }
+
+    // A kill gives the enemy's EXP times the hero's EXB (a minion: 60); 100 reaches level 2 with one skill point, and the bar
+    // shows the progress within the level (120 of 100..300: 0.1).
+    [Fact]
+    public void KillsAddExpAndLevelTwoComesAtTheTableValue()
+    {
+        BattleTests.ToFight();
+        List<int> exp = new List<int>();
+        BattleTests.Fight(120f, () => exp.Count >= 2, () =>
+        {
+            if (Slot.m_exp != (exp.Count == 0 ? 0 : exp.Last()))
+                exp.Add(Slot.m_exp);
+        });
+        Assert.Equal(new[] { 60, 120 }, exp);
+        Assert.Equal(2, Slot.m_level);
+        Assert.Equal(1, Slot.m_nonAllotSkillPoint);
+        XInfoBar bar = XMain.instance.ui.mainPanelOperator.battlePanelOperator.hud.infoBar;
+        Assert.Equal(0.1f, bar.expBarProgress, 3);
+        Assert.Contains("text LV: Lv 2", Play.Do("screen"));
+    }
+}
