@@ -42,7 +42,7 @@ public static class Host
                 break;
             case "drag":
                 Found(UIManager.HostDrag(a[1], F(a[2]), F(a[3]), F(a[4])), a[1], output);
-                do Engine.Step(Frame); while (UIManager.HostDragging);
+                do Engine.Step(Frame); while (UIManager.HostDragging && UIManager.instance != null);
                 break;
             case "slide":
                 Found(UIManager.HostSlide(a[1], F(a[2])), a[1], output);
@@ -127,6 +127,11 @@ public static class Host
                 bundles.Add(args[i + 1]);
             else if (args[i] == "--device")
                 device = args[i + 1];
+        }
+        if (bundles.Count > 2)
+        {
+            Console.WriteLine("at most two --bundle paths: the first is the audio bundle, the second a plain one");
+            return;
         }
         Start(scene, bundles, device);
         string line;
