@@ -445,7 +445,7 @@ static class Battle
         return e;
     }
 
-    static AudioClip Sound(string name, float length)
+    internal static AudioClip Sound(string name, float length)
     {
         AudioClip clip = new AudioClip();
         clip.name = name;

@@ -46,7 +46,7 @@ public static class Scenes
     static GameObject UIRoot()
     {
         GameObject ui = Root("UIRoot", typeof(XUI), typeof(UIManager), typeof(XAudio));
-        ui.GetComponent<XAudio>().m_audioClips = new List<AudioClip> { Clip("Ready"), Clip("Fight") };
+        ui.GetComponent<XAudio>().m_audioClips = new List<AudioClip> { Battle.Sound("Ready", 1f), Battle.Sound("Fight", 1f) };
         // An orthographic camera a pixel per unit: world (0, 0) is the screen's centre.
         Camera uiCamera = Add<Camera>("UICamera", ui.transform);
         uiCamera.orthographic = true;
@@ -260,7 +260,7 @@ public static class Scenes
         Root("LobbyRoot", typeof(XLobbyRoot), typeof(XAudio)).SetActive(true);
     }
 
-    static GameObject Root(string name, params Type[] comps)
+    internal static GameObject Root(string name, params Type[] comps)
     {
         GameObject go = new GameObject(name);
         go.SetActive(false);
@@ -314,9 +314,7 @@ public static class Scenes
 
     static XButton XBtn(string name, Transform parent, MonoBehaviour script, string method)
     {
-        XButton b = Button(name, parent, script, method).gameObject.AddComponent<XButton>();
-        b.m_butIcons = new PackedSprite[0];
-        return b;
+        return Button(name, parent, script, method).gameObject.AddComponent<XButton>();
     }
 
     static UISlider Slider(string name, Transform parent, MonoBehaviour script, string method)
@@ -325,13 +323,5 @@ public static class Scenes
         s.scriptWithMethodToInvoke = script;
         s.methodToInvoke = method;
         return s;
-    }
-
-    static AudioClip Clip(string name)
-    {
-        AudioClip clip = new AudioClip();
-        clip.name = name;
-        clip.length = 1f;
-        return clip;
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 // The small test scenes of src/, started with `--scene NAME`: each is built as LAYOUT.md lists it.
@@ -13,25 +12,14 @@ static class TestScenes
         Engine.RegisterScene("Physics", Physics);
     }
 
-    static GameObject Obj(string name, params Type[] components)
-    {
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        foreach (Type t in components)
-        {
-            go.AddComponent(t);
-        }
-        return go;
-    }
-
     static void Attribute()
     {
-        GameObject unit = Obj("Unit", typeof(XUnitAttribute), typeof(Unit));
-        GameObject weapon = Obj("Weapon", typeof(XWeaponAttribute), typeof(Weapon));
+        GameObject unit = Scenes.Root("Unit", typeof(XUnitAttribute), typeof(Unit));
+        GameObject weapon = Scenes.Root("Weapon", typeof(XWeaponAttribute), typeof(Weapon));
         XWeaponAttribute weaponAttr = weapon.GetComponent<XWeaponAttribute>();
         weaponAttr.m_properties.m_HP = 50.0f;
         weaponAttr.m_properties.m_PD = 12.0f;
-        AttributeMain main = Obj("AttributeMain", typeof(AttributeMain)).GetComponent<AttributeMain>();
+        AttributeMain main = Scenes.Root("AttributeMain", typeof(AttributeMain)).GetComponent<AttributeMain>();
         main.m_unit = unit.GetComponent<Unit>();
         main.m_weapon = weapon.GetComponent<Weapon>();
         unit.SetActive(true);
@@ -41,16 +29,16 @@ static class TestScenes
 
     static void CC()
     {
-        GameObject anim = Obj("Anim", typeof(Animation));
-        GameObject particles = Obj("Particles", typeof(ParticleSystem), typeof(ParticleSystemRenderer));
+        GameObject anim = Scenes.Root("Anim", typeof(Animation));
+        GameObject particles = Scenes.Root("Particles", typeof(ParticleSystem), typeof(ParticleSystemRenderer));
         particles.transform.parent = anim.transform;
         particles.renderer.sharedMaterial = new Material(Shader.Find("Particles/Additive")) { name = "Spark" };
-        GameObject main = Obj("CCMain", typeof(CCMain));
+        GameObject main = Scenes.Root("CCMain", typeof(CCMain));
         main.GetComponent<CCMain>().a = anim.GetComponent<Animation>();
-        GameObject character = Obj("Char", typeof(CharacterController), typeof(Char));
-        GameObject wall = Obj("Wall", typeof(BoxCollider));
+        GameObject character = Scenes.Root("Char", typeof(CharacterController), typeof(Char));
+        GameObject wall = Scenes.Root("Wall", typeof(BoxCollider));
         wall.transform.position = new Vector3(3.0f, 0.0f, 0.0f);
-        GameObject controller = Obj("Controller", typeof(Controller));
+        GameObject controller = Scenes.Root("Controller", typeof(Controller));
         controller.GetComponent<Controller>().m_target = character.GetComponent<CharacterController>();
         foreach (GameObject go in new GameObject[] { anim, particles, main, character, wall, controller })
         {
@@ -60,13 +48,13 @@ static class TestScenes
 
     static void Collision()
     {
-        CollisionMain main = Obj("CollisionMain", typeof(CollisionMain)).GetComponent<CollisionMain>();
+        CollisionMain main = Scenes.Root("CollisionMain", typeof(CollisionMain)).GetComponent<CollisionMain>();
         main.p1 = Vector3.zero;
         main.p2 = new Vector3(10.0f, 0.0f, 0.0f);
         main.radius = 0.5f;
-        GameObject box = Obj("Box", typeof(BoxCollider));
+        GameObject box = Scenes.Root("Box", typeof(BoxCollider));
         box.transform.position = new Vector3(5.0f, 0.0f, 0.0f);
-        GameObject ball = Obj("Ball", typeof(SphereCollider));
+        GameObject ball = Scenes.Root("Ball", typeof(SphereCollider));
         ball.transform.position = new Vector3(5.0f, 0.0f, 6.0f);
         main.gameObject.SetActive(true);
         box.SetActive(true);
@@ -75,11 +63,11 @@ static class TestScenes
 
     static void Facial()
     {
-        GameObject face = Obj("MonkeyFace", typeof(SkinnedMeshRenderer));
+        GameObject face = Scenes.Root("MonkeyFace", typeof(SkinnedMeshRenderer));
         face.renderer.sharedMaterial = new Material(Shader.Find("Diffuse")) { name = "MonkeyFace" };
         XFacialAnimation facial = face.AddComponent<XFacialAnimation>();
         facial.m_skinFacialMesh = face.GetComponent<SkinnedMeshRenderer>();
-        GameObject testbed = Obj("FacialTestbed", typeof(FacialTestbed));
+        GameObject testbed = Scenes.Root("FacialTestbed", typeof(FacialTestbed));
         testbed.GetComponent<FacialTestbed>().m_monkeyFacial = facial;
         face.SetActive(true);
         testbed.SetActive(true);
@@ -87,7 +75,7 @@ static class TestScenes
 
     static void Physics()
     {
-        GameObject testbed = Obj("EventTestbed", typeof(Animation), typeof(EventTestbed));
+        GameObject testbed = Scenes.Root("EventTestbed", typeof(Animation), typeof(EventTestbed));
         Animation anim = testbed.animation;
         foreach (string clipName in new string[] { "A1", "A2" })
         {
@@ -97,13 +85,13 @@ static class TestScenes
             anim.AddClip(clip, clipName);
         }
         anim.clip = anim.GetClip("A1");
-        GameObject target = Obj("Target", typeof(CharacterController));
-        GameObject pivot = Obj("CameraPivot", typeof(CameraPivot));
-        GameObject cam = Obj("Camera", typeof(Camera));
+        GameObject target = Scenes.Root("Target", typeof(CharacterController));
+        GameObject pivot = Scenes.Root("CameraPivot", typeof(CameraPivot));
+        GameObject cam = Scenes.Root("Camera", typeof(Camera));
         cam.transform.parent = pivot.transform;
-        GameObject controller = Obj("Controller", typeof(Controller));
+        GameObject controller = Scenes.Root("Controller", typeof(Controller));
         controller.GetComponent<Controller>().m_target = target.GetComponent<CharacterController>();
-        GameObject director = Obj("Director", typeof(Director));
+        GameObject director = Scenes.Root("Director", typeof(Director));
         director.GetComponent<Director>()._m_target = target.GetComponent<CharacterController>();
         director.GetComponent<Director>().m_camera = pivot.GetComponent<CameraPivot>();
         foreach (GameObject go in new GameObject[] { testbed, target, cam, pivot, controller, director })
