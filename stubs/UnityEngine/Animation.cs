@@ -5,9 +5,9 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
+    public enum PlayMode { StopSameLayer = 0 }
+    public enum QueueMode { PlayNow = 2 }
 
     public class AnimationEvent
     {
@@ -30,13 +30,6 @@ namespace UnityEngine
             get { return _events; }
             set { _events = (AnimationEvent[])value.Clone(); Array.Sort(_events, (a, b) => a.time.CompareTo(b.time)); }
         }
-
-        public void AddEvent(AnimationEvent evt)
-        {
-            List<AnimationEvent> list = new List<AnimationEvent>(_events);
-            list.Add(evt);
-            events = list.ToArray();
-        }
     }
 
     public class AnimationState
@@ -49,26 +42,20 @@ namespace UnityEngine
         public bool enabled;
         public WrapMode wrapMode;
         internal string cloneOf;
-        internal float fadeTarget, fadeRate, queuedFade;
+        internal float fadeTarget, fadeRate;
         internal bool stopAtZero;
-        internal PlayMode queuedMode;
         internal int version;
         float _time;
 
-        internal AnimationState(AnimationClip clip, string name, WrapMode animationWrap)
+        internal AnimationState(AnimationClip clip, string name)
         {
             this.clip = clip;
             this.name = name;
-            wrapMode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : animationWrap;
+            wrapMode = clip.wrapMode;
         }
 
         public float time { get { return _time; } set { _time = value; version++; } }
         public float length { get { return clip.length; } }
-        public float normalizedTime
-        {
-            get { return length > 0 ? time / length : 0f; }
-            set { time = value * length; }
-        }
 
         internal void FadeTo(float target, float fadeLength, bool stop)
         {
@@ -82,20 +69,12 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         AnimationClip _clip;
-        WrapMode _wrapMode;
         List<AnimationState> _states = new List<AnimationState>();
-        List<AnimationState> _queue = new List<AnimationState>();
 
         public AnimationClip clip
         {
             get { return _clip; }
             set { _clip = value; if (value != null && this[value.name] == null) AddClip(value, value.name); }
-        }
-
-        public WrapMode wrapMode
-        {
-            get { return _wrapMode; }
-            set { _wrapMode = value; foreach (AnimationState s in _states) s.wrapMode = value; }
         }
 
         public AnimationState this[string name]
@@ -126,19 +105,12 @@ namespace UnityEngine
         {
             if (clip == null) return;
             RemoveClip(newName);
-            _states.Add(new AnimationState(clip, newName, _wrapMode));
+            _states.Add(new AnimationState(clip, newName));
         }
 
         public void RemoveClip(string name)
         {
             _states.RemoveAll(s => s.name == name);
-            _queue.RemoveAll(s => s.name == name);
-        }
-
-        public void RemoveClip(AnimationClip clip)
-        {
-            _states.RemoveAll(s => s.clip == clip);
-            _queue.RemoveAll(s => s.clip == clip);
         }
 
         public AnimationClip GetClip(string name)
@@ -147,69 +119,48 @@ namespace UnityEngine
             return s != null ? s.clip : null;
         }
 
-        public int GetClipCount()
-        {
-            return _states.FindAll(s => s.cloneOf == null).Count;
-        }
-
         public bool Play()
         {
             return _clip != null && Play(_clip.name);
         }
 
-        public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer)
+        public bool Play(string animation)
         {
             AnimationState s = this[animation];
             if (s == null) return false;
-            Begin(s, 0f, mode);
+            Begin(s, 0f);
             return true;
         }
 
         public void CrossFade(string animation, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer)
         {
             AnimationState s = this[animation];
-            if (s != null) Begin(s, fadeLength, mode);
+            if (s != null) Begin(s, fadeLength);
         }
 
         // A queued play runs a copy of the state, so the same clip can start again while it is playing.
-        public AnimationState CrossFadeQueued(string animation, float fadeLength = 0.3f, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
+        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue)
         {
             AnimationState s = this[animation];
             if (s == null) return null;
-            AnimationState c = new AnimationState(s.clip, animation + " - Queued Clone", s.wrapMode);
+            AnimationState c = new AnimationState(s.clip, animation + " - Queued Clone");
             c.cloneOf = animation;
             c.layer = s.layer;
-            c.queuedFade = fadeLength;
-            c.queuedMode = mode;
             _states.Add(c);
-            if (queue == QueueMode.PlayNow || !isPlaying) Begin(c, fadeLength, mode);
-            else _queue.Add(c);
+            Begin(c, fadeLength);
             return c;
-        }
-
-        public AnimationState PlayQueued(string animation, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
-        {
-            return CrossFadeQueued(animation, 0f, queue, mode);
         }
 
         public void Stop()
         {
-            _queue.Clear();
             foreach (AnimationState s in _states.ToArray()) Halt(s);
         }
 
-        public void Stop(string name)
+        void Begin(AnimationState s, float fade)
         {
-            AnimationState s = this[name];
-            if (s != null) Halt(s);
-        }
-
-        void Begin(AnimationState s, float fade, PlayMode mode)
-        {
-            _queue.Remove(s);
             foreach (AnimationState o in _states.ToArray())
             {
-                if (o == s || !o.enabled || (mode != PlayMode.StopAll && o.layer != s.layer)) continue;
+                if (o == s || !o.enabled || o.layer != s.layer) continue;
                 if (fade > 0) o.FadeTo(0f, fade, true);
                 else Halt(o);
             }
@@ -239,14 +190,13 @@ namespace UnityEngine
                 if (s.weight != s.fadeTarget) s.weight = Math.Abs(s.fadeTarget - s.weight) <= step ? s.fadeTarget : s.weight + Math.Sign(s.fadeTarget - s.weight) * step;
                 if (s.stopAtZero && s.weight <= 0f) Halt(s);
             }
-            while (_queue.Count > 0 && !isPlaying) Begin(_queue[0], _queue[0].queuedFade, _queue[0].queuedMode);
         }
 
         void Advance(AnimationState s, float dt)
         {
             float len = s.length, from = s.time, to = from + dt * s.speed;
             bool back = s.speed < 0;
-            bool loop = len > 0 && (s.wrapMode == WrapMode.Loop || s.wrapMode == WrapMode.PingPong);
+            bool loop = len > 0 && s.wrapMode == WrapMode.Loop;
             bool end = !loop && (back ? to <= 0 : to >= len);
             if (end) to = back ? 0f : len;
             s.time = to;
@@ -262,7 +212,7 @@ namespace UnityEngine
                     Fire(s, v, k == ka ? a - k * len : 0f, k == kb ? b - k * len : len, back);
                 }
             }
-            if (end && s.version == v && s.wrapMode != WrapMode.ClampForever) Halt(s);
+            if (end && s.version == v) Halt(s);
         }
 
         // Fires the events passed between local times lo and hi, in playing order; an event at the
@@ -304,8 +254,7 @@ namespace UnityEngine
         {
             List<AnimationState> old = _states;
             _states = new List<AnimationState>();
-            _queue = new List<AnimationState>();
-            foreach (AnimationState s in old) if (s.cloneOf == null) _states.Add(new AnimationState(s.clip, s.name, _wrapMode));
+            foreach (AnimationState s in old) if (s.cloneOf == null) _states.Add(new AnimationState(s.clip, s.name));
         }
     }
 }

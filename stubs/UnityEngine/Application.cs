@@ -6,16 +6,8 @@ namespace UnityEngine
         internal static string s_loadedLevelName = "";
 
         public static string loadedLevelName { get { return s_loadedLevelName; } }
-        public static bool isLoadingLevel { get { return Engine.s_pendingLevel != null; } }
 
-        public static void LoadLevel(string name) { Engine.RequestLevel(name, null); }
-
-        public static AsyncOperation LoadLevelAsync(string name)
-        {
-            AsyncOperation op = new AsyncOperation();
-            Engine.RequestLevel(name, op);
-            return op;
-        }
+        public static void LoadLevel(string name) { Engine.RequestLevel(name); }
 
         public static void OpenURL(string url) { System.Console.WriteLine("OpenURL " + url); }
 

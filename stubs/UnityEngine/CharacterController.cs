@@ -7,10 +7,7 @@ namespace UnityEngine
 
     public class ControllerColliderHit
     {
-        public CharacterController controller;
         public Collider collider;
-        public Vector3 point;
-        public Vector3 normal;
 
         public GameObject gameObject { get { return collider.gameObject; } }
     }
@@ -26,7 +23,6 @@ namespace UnityEngine
 
         public Vector3 velocity { get; private set; }
         public CollisionFlags collisionFlags { get; private set; }
-        public bool isGrounded { get { return (collisionFlags & CollisionFlags.Below) != 0; } }
 
         internal override Shape GetShape()
         {
@@ -51,14 +47,14 @@ namespace UnityEngine
                 for (int k = 0; k < 4 && rest.sqrMagnitude > 1e-12f; k++)
                 {
                     float len = rest.magnitude, best = len;
-                    Vector3 u = rest / len, n = Vector3.zero, p = Vector3.zero;
+                    Vector3 u = rest / len, n = Vector3.zero;
                     Shape hit = null;
                     foreach (Shape o in others)
                     {
-                        float t = Physics.Sweep(me, u, len, o, Skin, out Vector3 on, out Vector3 op);
+                        float t = Physics.Sweep(me, u, len, o, Skin, out Vector3 on, out _);
                         if (t >= 0f && t < best)
                         {
-                            best = t; hit = o; n = on; p = op;
+                            best = t; hit = o; n = on;
                         }
                     }
                     transform.position += u * best;
@@ -70,7 +66,7 @@ namespace UnityEngine
                     collisionFlags |= n.y > 0.7f ? CollisionFlags.Below : n.y < -0.7f ? CollisionFlags.Above : CollisionFlags.Sides;
                     if (!hits.Exists(h => ReferenceEquals(h.collider, hit.collider)))
                     {
-                        hits.Add(new ControllerColliderHit { controller = this, collider = hit.collider, point = p, normal = n });
+                        hits.Add(new ControllerColliderHit { collider = hit.collider });
                     }
                     rest = u * (len - best);
                     rest -= n * Mathf.Min(0f, Vector3.Dot(rest, n));

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine's Component (the engine is not available here): the part of a GameObject that scripts derive from.
-using System;
 
 namespace UnityEngine
 {
@@ -15,28 +14,10 @@ namespace UnityEngine
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
 
-        public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
         public T GetComponent<T>() where T : Component { return m_gameObject.GetComponent<T>(); }
-        public Component[] GetComponents(Type type) { return m_gameObject.GetComponents(type); }
         public T[] GetComponents<T>() where T : Component { return m_gameObject.GetComponents<T>(); }
-        public Component GetComponentInChildren(Type type) { return m_gameObject.GetComponentInChildren(type); }
         public T GetComponentInChildren<T>() where T : Component { return m_gameObject.GetComponentInChildren<T>(); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_gameObject.GetComponentsInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
-
-        public void SendMessage(string methodName, SendMessageOptions options) { m_gameObject.SendMessage(methodName, null, options); }
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            m_gameObject.SendMessage(methodName, value, options);
-        }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            m_gameObject.BroadcastMessage(methodName, value, options);
-        }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            m_gameObject.SendMessageUpwards(methodName, value, options);
-        }
 
         internal virtual bool IsEnabled { get { return true; } }
 
@@ -61,7 +42,7 @@ namespace UnityEngine
                 m_live = want;
                 Engine.Send(this, want ? "OnEnable" : "OnDisable");
             }
-            if (!m_gameObject.activeInHierarchy && this is MonoBehaviour mb && mb.m_routines.Count > 0) mb.Halt(null, false);
+            if (!m_gameObject.activeInHierarchy && this is MonoBehaviour mb && mb.m_routines.Count > 0) mb.Halt(null);
         }
     }
 

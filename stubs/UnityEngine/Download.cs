@@ -51,7 +51,7 @@ namespace UnityEngine
 
         public AssetBundleRequest LoadAsync(string name, Type type)
         {
-            return new AssetBundleRequest { asset = Load(name, type), isDone = true, progress = 1f };
+            return new AssetBundleRequest { asset = Load(name, type), isDone = true };
         }
 
         public Object[] LoadAll(Type type)

@@ -14,7 +14,6 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Object> s_loaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
         internal static int s_assetMode;
         internal static string s_pendingLevel;
-        static AsyncOperation s_pendingOp;
         static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>();
         static readonly List<KeyValuePair<Object, double>> s_destroys = new List<KeyValuePair<Object, double>>();
         static readonly Dictionary<(Type, string), MethodInfo> s_methods = new Dictionary<(Type, string), MethodInfo>();
@@ -43,7 +42,6 @@ namespace UnityEngine
                 }
             return names;
         }
-        internal static bool IsAsset(GameObject go) { return go.m_asset; }
 
         public static void Reset()
         {
@@ -55,7 +53,6 @@ namespace UnityEngine
             s_prefabs.Clear();
             s_loaded.Clear();
             s_pendingLevel = null;
-            s_pendingOp = null;
             s_assetMode = 0;
             Time.Reset();
             Input.Reset();
@@ -105,7 +102,7 @@ namespace UnityEngine
                 if (c.m_live && c.m_started && !c.m_destroyed) Send(c, message);
         }
 
-        internal static void RequestLevel(string name, AsyncOperation op)
+        internal static void RequestLevel(string name)
         {
             if (!s_scenes.ContainsKey(name))
             {
@@ -113,29 +110,16 @@ namespace UnityEngine
                 return;
             }
             s_pendingLevel = name;
-            s_pendingOp = op;
         }
 
         static void LoadPending()
         {
-            if (s_pendingOp != null && s_pendingOp.progress < 0.5f)
-            {
-                s_pendingOp.progress = 0.5f;
-                return;
-            }
             string name = s_pendingLevel;
-            AsyncOperation op = s_pendingOp;
             s_pendingLevel = null;
-            s_pendingOp = null;
             foreach (GameObject go in s_objects.ToArray())
                 if (!go.m_asset && !go.m_destroyed && !go.m_keep && go.transform.m_parent == null) Kill(go, true);
             Application.s_loadedLevelName = name;
             s_scenes[name]();
-            if (op != null)
-            {
-                op.progress = 1f;
-                op.isDone = true;
-            }
         }
 
         internal static GameObject BuildAsset(Func<GameObject> build)
@@ -213,11 +197,7 @@ namespace UnityEngine
         static void Drop(Component c)
         {
             c.m_destroyed = true;
-            if (c is MonoBehaviour mb)
-            {
-                mb.Halt(null, false);
-                mb.Halt(null, true);
-            }
+            if (c is MonoBehaviour mb) mb.Halt(null);
         }
 
         // The method a message of this name reaches: declared on the type or a base type, at any access level.

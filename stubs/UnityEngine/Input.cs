@@ -4,9 +4,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Return = 13, A = 97, F1 = 282, F2 = 283, F3 = 284, F4 = 285, JoystickButton1 = 331, JoystickButton2 = 332 }
+    public enum KeyCode { Return = 13, A = 97, F1 = 282, F2 = 283, F3 = 284, F4 = 285, JoystickButton1 = 331, JoystickButton2 = 332 }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch
     {

@@ -1,28 +1,25 @@
-// Stand-in for UnityEngine's MonoBehaviour and coroutines (the engine is not available here): scripts, StartCoroutine, Invoke, yield instructions.
+// Stand-in for UnityEngine's MonoBehaviour and coroutines (the engine is not available here): scripts, StartCoroutine, yield instructions.
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine
 {
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float m_seconds;
         public WaitForSeconds(float seconds) { m_seconds = seconds; }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         public bool isDone { get; internal set; }
-        public float progress { get; internal set; }
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal IEnumerator m_routine;
-        internal string m_name, m_invoke;
+        internal string m_name;
         internal object m_wait;
         internal double m_until;
         internal int m_frame;
@@ -30,7 +27,7 @@ namespace UnityEngine
 
         internal bool Ready()
         {
-            if (m_invoke != null || m_wait is WaitForSeconds) return Time.s_time >= m_until;
+            if (m_wait is WaitForSeconds) return Time.s_time >= m_until;
             if (m_wait is Coroutine c) return c.m_done;
             if (m_wait is AsyncOperation a) return a.isDone;
             return true;
@@ -40,7 +37,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal readonly List<Coroutine> m_routines = new List<Coroutine>();
-        public bool useGUILayout = true;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Begin(routine, null); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -85,39 +81,25 @@ namespace UnityEngine
             if (co.m_wait is WaitForSeconds w) co.m_until = Time.s_time + w.m_seconds;
         }
 
-        // Resumes this script's coroutines and due Invokes once per frame.
+        // Resumes this script's coroutines once per frame.
         internal void RunCoroutines()
         {
             foreach (Coroutine co in m_routines.ToArray())
             {
                 if (co.m_done || co.m_frame == Time.frameCount || !co.Ready() || m_destroyed || !gameObject.activeInHierarchy) continue;
-                if (co.m_invoke != null)
-                {
-                    co.m_done = true;
-                    MethodInfo m = Engine.Method(GetType(), co.m_invoke);
-                    if (m != null) Engine.Call(this, m, null);
-                }
-                else Advance(co);
+                Advance(co);
             }
             m_routines.RemoveAll(co => co.m_done);
         }
 
-        internal void Halt(string name, bool invokes)
+        internal void Halt(string name)
         {
             foreach (Coroutine co in m_routines)
-                if ((co.m_invoke != null) == invokes && (name == null || (invokes ? co.m_invoke : co.m_name) == name)) co.m_done = true;
+                if (name == null || co.m_name == name) co.m_done = true;
             m_routines.RemoveAll(co => co.m_done);
         }
 
-        public void StopCoroutine(string methodName) { Halt(methodName, false); }
-        public void StopAllCoroutines() { Halt(null, false); }
-
-        public void Invoke(string methodName, float time)
-        {
-            m_routines.Add(new Coroutine { m_invoke = methodName, m_until = Time.s_time + time, m_frame = -1 });
-        }
-        public void CancelInvoke() { Halt(null, true); }
-        public void CancelInvoke(string methodName) { Halt(methodName, true); }
-        public bool IsInvoking(string methodName) { return m_routines.Exists(co => !co.m_done && co.m_invoke == methodName); }
+        public void StopCoroutine(string methodName) { Halt(methodName); }
+        public void StopAllCoroutines() { Halt(null); }
     }
 }

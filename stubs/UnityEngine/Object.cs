@@ -166,7 +166,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in ty.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!engine && (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !Serializable(f.FieldType)
-                        || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))) continue;
+                        || !f.IsPublic)) continue;
                     f.SetValue(dst, CopyValue(f.GetValue(src), map, depth));
                 }
             }
@@ -181,7 +181,7 @@ namespace UnityEngine
                 {
                     Type t = f.FieldType;
                     if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !Serializable(t) || typeof(Object).IsAssignableFrom(t)
-                        || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(o) != null) continue;
+                        || !f.IsPublic || f.GetValue(o) != null) continue;
                     if (t == typeof(string)) f.SetValue(o, "");
                     else if (t.IsArray) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
                     else if (t.IsGenericType) f.SetValue(o, Activator.CreateInstance(t));

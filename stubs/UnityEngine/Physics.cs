@@ -77,20 +77,6 @@ namespace UnityEngine
             return m;
         }
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            if (ignore)
-            {
-                _collides[layer1] &= ~(1 << layer2);
-                _collides[layer2] &= ~(1 << layer1);
-            }
-            else
-            {
-                _collides[layer1] |= 1 << layer2;
-                _collides[layer2] |= 1 << layer1;
-            }
-        }
-
         internal static int CollisionMask(int layer) { return _collides[layer]; }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)

@@ -48,11 +48,6 @@ namespace UnityEngine
         }
 
         public void SetTextureScale(string propertyName, Vector2 scale) { _scales[propertyName] = scale; }
-        public Vector2 GetTextureScale(string propertyName)
-        {
-            Vector2 v;
-            return _scales.TryGetValue(propertyName, out v) ? v : Vector2.one;
-        }
     }
 
     public class Renderer : Component

@@ -9,12 +9,10 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; private set; }
-        public byte[] bytes { get; private set; }
 
         internal static TextAsset FromFile(string file)
         {
-            byte[] data = File.ReadAllBytes(file);
-            return new TextAsset { name = Path.GetFileNameWithoutExtension(file), bytes = data, text = File.ReadAllText(file) };
+            return new TextAsset { name = Path.GetFileNameWithoutExtension(file), text = File.ReadAllText(file) };
         }
     }
 
@@ -58,7 +56,7 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
 
         static Object OfType(Object o, Type type)
         {
