@@ -57,11 +57,9 @@ static class Battle
     // Built inactive and activated at the end, so every component exists before any Awake runs.
     static void Prototype()
     {
-        GameObject root = new GameObject("BattleRoot");
-        root.SetActive(false);
-        root.AddComponent<XBattleRoot>();
-        XDirector director = root.AddComponent<XDirector>();
-        XAudio audio = root.AddComponent<XAudio>();
+        GameObject root = Scenes.Root("BattleRoot", typeof(XBattleRoot), typeof(XDirector), typeof(XAudio));
+        XDirector director = root.GetComponent<XDirector>();
+        XAudio audio = root.GetComponent<XAudio>();
         audio.m_continuousPlay = true;
         audio.m_delayTime = 1f;
         audio.m_audioClips = new List<AudioClip> { Sound("BattleBGM", 60f) };
@@ -224,7 +222,7 @@ static class Battle
         return mesh;
     }
 
-    static Material Mat(string name, string shader)
+    internal static Material Mat(string name, string shader)
     {
         Material mat = new Material(Shader.Find(shader));
         mat.name = name;
@@ -408,7 +406,7 @@ static class Battle
         });
     }
 
-    static T Load<T>(string path) where T : Component
+    internal static T Load<T>(string path) where T : Component
     {
         return ((GameObject)Resources.Load(path)).GetComponent<T>();
     }
@@ -421,7 +419,7 @@ static class Battle
         return t;
     }
 
-    static AnimationClip Clip(string name, float length, WrapMode wrap, params AnimationEvent[] events)
+    internal static AnimationClip Clip(string name, float length, WrapMode wrap, params AnimationEvent[] events)
     {
         AnimationClip clip = new AnimationClip();
         clip.name = name;

@@ -42,7 +42,7 @@ public static class Host
                 break;
             case "drag":
                 Found(UIManager.HostDrag(a[1], F(a[2]), F(a[3]), F(a[4])), a[1], output);
-                do Engine.Step(Frame); while (UIManager.HostDragging && UIManager.instance != null);
+                Run(F(a[4]) + 2 * Frame);
                 break;
             case "slide":
                 Found(UIManager.HostSlide(a[1], F(a[2])), a[1], output);
@@ -70,12 +70,7 @@ public static class Host
                 Units(output);
                 break;
             case "quit":
-                if (XMain.instance != null)
-                    XMain.instance.AppQuit();
-                else
-                    Application.Quit();
-                for (int i = 0; i < 300 && !Engine.QuitRequested; i++)
-                    Engine.Step(Frame);
+                Application.Quit();
                 break;
             default:
                 output.WriteLine("unknown command: " + line);
@@ -127,11 +122,6 @@ public static class Host
                 bundles.Add(args[i + 1]);
             else if (args[i] == "--device")
                 device = args[i + 1];
-        }
-        if (bundles.Count > 2)
-        {
-            Console.WriteLine("at most two --bundle paths: the first is the audio bundle, the second a plain one");
-            return;
         }
         Start(scene, bundles, device);
         string line;

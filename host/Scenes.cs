@@ -101,7 +101,7 @@ public static class Scenes
         for (int i = 0; i < 4; i++)
         {
             XButton slot = XBtn("Slot" + i, slots, login, "TriggerSlot" + i);
-            slot.m_butIcons = new[] { Asset<PackedSprite>("HostArt/SlotEmptyIcon"), Asset<PackedSprite>("HostArt/SlotUsedIcon"), Asset<PackedSprite>("HostArt/SlotLockedIcon") };
+            slot.m_butIcons = new[] { Battle.Load<PackedSprite>("HostArt/SlotEmptyIcon"), Battle.Load<PackedSprite>("HostArt/SlotUsedIcon"), Battle.Load<PackedSprite>("HostArt/SlotLockedIcon") };
             Text("Slot" + i + "Text", slot.transform);
             login.m_slotButSet[i] = new XSlotButtonSet();
             login.m_slotButSet[i].m_slotBut = slot;
@@ -127,8 +127,8 @@ public static class Scenes
 
         UIPanel options = Panel("OptionScreen", t, 2, typeof(XOptionPanelOperator));
         OptionControl control = Add<OptionControl>("OptionControl", options.transform);
-        control.MusicSlider = Slider("MusicSlider", control.transform, control, "OnMusicSliderMove");
-        control.VolumeSlider = Slider("VolumeSlider", control.transform, control, "OnVolumeSliderMove");
+        control.MusicSlider = Control<UISlider>("MusicSlider", control.transform, control, "OnMusicSliderMove");
+        control.VolumeSlider = Control<UISlider>("VolumeSlider", control.transform, control, "OnVolumeSliderMove");
         control.VibToggle = Add<UIStateToggleBtn>("VibToggle", control.transform);
         Button("CreditsButton", options.transform, login, "GoToCredits");
         Button("OptionBackButton", options.transform, options.GetComponent<XOptionPanelOperator>(), "BackToLoginScreen");
@@ -188,7 +188,7 @@ public static class Scenes
             Text(name, h);
         foreach (string name in new[] { "HpBar", "MpBar", "ExpBar" })
             Add<UIProgressBar>(name, h);
-        hud.m_progressBar = Asset<XProgressBar>("HostArt/ProgressBar");
+        hud.m_progressBar = Battle.Load<XProgressBar>("HostArt/ProgressBar");
         Text("Round", h, "Round 1");
         Text("EnemyCount", h, "0/0");
         Text("Score", h, "0");
@@ -283,11 +283,6 @@ public static class Scenes
         return Obj(name, parent, typeof(T)).GetComponent<T>();
     }
 
-    static T Asset<T>(string path) where T : Component
-    {
-        return ((GameObject)Resources.Load(path)).GetComponent<T>();
-    }
-
     static UIPanel Panel(string name, Transform parent, int index = 0, params Type[] comps)
     {
         UIPanel panel = Add<UIPanel>(name, parent);
@@ -306,10 +301,7 @@ public static class Scenes
 
     static UIButton Button(string name, Transform parent, MonoBehaviour script, string method)
     {
-        UIButton b = Add<UIButton>(name, parent);
-        b.scriptWithMethodToInvoke = script;
-        b.methodToInvoke = method;
-        return b;
+        return Control<UIButton>(name, parent, script, method);
     }
 
     static XButton XBtn(string name, Transform parent, MonoBehaviour script, string method)
@@ -317,11 +309,11 @@ public static class Scenes
         return Button(name, parent, script, method).gameObject.AddComponent<XButton>();
     }
 
-    static UISlider Slider(string name, Transform parent, MonoBehaviour script, string method)
+    static T Control<T>(string name, Transform parent, MonoBehaviour script, string method) where T : UIControl
     {
-        UISlider s = Add<UISlider>(name, parent);
-        s.scriptWithMethodToInvoke = script;
-        s.methodToInvoke = method;
-        return s;
+        T c = Add<T>(name, parent);
+        c.scriptWithMethodToInvoke = script;
+        c.methodToInvoke = method;
+        return c;
     }
 }

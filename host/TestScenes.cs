@@ -32,7 +32,7 @@ static class TestScenes
         GameObject anim = Scenes.Root("Anim", typeof(Animation));
         GameObject particles = Scenes.Root("Particles", typeof(ParticleSystem), typeof(ParticleSystemRenderer));
         particles.transform.parent = anim.transform;
-        particles.renderer.sharedMaterial = new Material(Shader.Find("Particles/Additive")) { name = "Spark" };
+        particles.renderer.sharedMaterial = Battle.Mat("Spark", "Particles/Additive");
         GameObject main = Scenes.Root("CCMain", typeof(CCMain));
         main.GetComponent<CCMain>().a = anim.GetComponent<Animation>();
         GameObject character = Scenes.Root("Char", typeof(CharacterController), typeof(Char));
@@ -64,7 +64,7 @@ static class TestScenes
     static void Facial()
     {
         GameObject face = Scenes.Root("MonkeyFace", typeof(SkinnedMeshRenderer));
-        face.renderer.sharedMaterial = new Material(Shader.Find("Diffuse")) { name = "MonkeyFace" };
+        face.renderer.sharedMaterial = Battle.Mat("MonkeyFace", "Diffuse");
         XFacialAnimation facial = face.AddComponent<XFacialAnimation>();
         facial.m_skinFacialMesh = face.GetComponent<SkinnedMeshRenderer>();
         GameObject testbed = Scenes.Root("FacialTestbed", typeof(FacialTestbed));
@@ -79,10 +79,7 @@ static class TestScenes
         Animation anim = testbed.animation;
         foreach (string clipName in new string[] { "A1", "A2" })
         {
-            AnimationClip clip = new AnimationClip();
-            clip.name = clipName;
-            clip.length = 1.0f;
-            anim.AddClip(clip, clipName);
+            anim.AddClip(Battle.Clip(clipName, 1f, WrapMode.Default), clipName);
         }
         anim.clip = anim.GetClip("A1");
         GameObject target = Scenes.Root("Target", typeof(CharacterController));

@@ -92,8 +92,8 @@ public class XBattleRoot : MonoBehaviour {
     //-------------------------------------------------------------------------
     private void StopStage() {
         // Rule, buff and effect state is cleared before this object is destroyed, so nothing from
-        // this battle survives into the next stage. The hero is let go first, so its teardown no
-        // longer reaches the HUD.
+        // this battle survives into the next stage. The hero is unhooked first, so the unequip
+        // callbacks of its OnDestroy do not reach the HUD and rule manager being torn down.
         playerController.target = null;
         _m_gameRuleManager.ClearAll();
         XMain.instance.buffManager.ClearAll();

@@ -41,7 +41,7 @@ namespace UnityEngine
             if (motion.sqrMagnitude > 1e-12f)
             {
                 Shape me = GetShape();
-                List<Shape> others = Physics.Shapes(Physics.CollisionMask(gameObject.layer), false, me.mid, me.bound + motion.magnitude + Skin);
+                List<Shape> others = Physics.Shapes(-1, false, me.mid, me.bound + motion.magnitude + Skin);
                 others.RemoveAll(o => o.collider.gameObject == gameObject || (o.collider is CharacterController cc && !cc.detectCollisions));
                 Vector3 rest = motion;
                 for (int k = 0; k < 4 && rest.sqrMagnitude > 1e-12f; k++)

@@ -64,20 +64,7 @@ namespace UnityEngine
     public static class Physics
     {
         const int DefaultRaycastLayers = ~(1 << 2);
-        static readonly int[] _collides = NewMatrix();
         static List<(Collider, Collider)> _touching = new List<(Collider, Collider)>();
-
-        static int[] NewMatrix()
-        {
-            int[] m = new int[32];
-            for (int i = 0; i < 32; i++)
-            {
-                m[i] = -1;
-            }
-            return m;
-        }
-
-        internal static int CollisionMask(int layer) { return _collides[layer]; }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
@@ -206,7 +193,6 @@ namespace UnityEngine
                 foreach (Shape c in all)
                 {
                     if (!(c.collider is CharacterController cc) || cc.isTrigger || !cc.detectCollisions || cc.gameObject == t.collider.gameObject
-                        || (_collides[cc.gameObject.layer] & (1 << t.collider.gameObject.layer)) == 0
                         || Distance(c.a, c.b, c.r, t, out _, out _) >= 0f)
                     {
                         continue;

@@ -368,7 +368,7 @@ public class BattleTests
     }
 
     // After the battle: the result window fills in, and leaving clears the battle.
-    static void AssertResultsThenLeave(string button, string loadingMessage)
+    static void AssertResultsThenLeave(string button, string printed = null)
     {
         string page1 = "";
         Assert.True(Until(300, () => (page1 = Play.Do("screen")).Contains("Result_Bonus: ")));
@@ -382,7 +382,7 @@ public class BattleTests
         Assert.Contains("text Result_BestScore: " + Hud.score, page2);
         Assert.Contains("text Result_LastScore: 0", page2);
         string left = Play.Do("tap " + button, "wait 2");
-        Assert.Contains(loadingMessage, left);
+        if (printed != null) Assert.Contains(printed, left);
         Assert.Equal("Login", Application.loadedLevelName);
         Assert.True(XBattleRoot.instance == null);
         Assert.Empty(Object.FindObjectsOfType(typeof(XUnit)));
@@ -400,7 +400,7 @@ public class BattleTests
         bool win = false;
         Fight(240f, () => (win |= Play.Do("screen").Contains("YouWinPanel")) || Dead);
         Assert.True(win);
-        AssertResultsThenLeave("BackToLobbyButton", "");
+        AssertResultsThenLeave("BackToLobbyButton");
         Assert.Equal(Hud.score, XMain.instance.commonData.bestScore);
     }
 

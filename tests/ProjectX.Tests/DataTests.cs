@@ -9,7 +9,7 @@ public class DataTests
         XExpTable table = new XExpTable();
         table.LoadFile("Design/expTable");
         Assert.Equal(0, table.GetExp(1));
-        Assert.True(table.GetExp(3) > table.GetExp(2));
+        Assert.Equal(300, table.GetExp(3));
         Assert.Equal(-1, table.GetExp(1000));
     }
 

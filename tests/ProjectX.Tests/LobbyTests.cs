@@ -61,8 +61,9 @@ public class LobbyTests
     public void PlayUnloadsTheLobbyCharactersAndStartsTheBattle()
     {
         Game.Lobby();
+        GameObject[] models = System.Array.ConvertAll(Game.Loader.m_NewChars, c => c.gameObject);
         Play.Do("tap LobbyPlayButton");
-        Assert.All(Game.Loader.m_NewChars, c => Assert.True(c == null));
+        Assert.All(models, m => Assert.True(m == null));
         Assert.Equal(GameStage.BATTLE_STAGE, XMain.instance.stageMaanger.stage);
         Play.Do("wait 4");
         Assert.Equal("Prototype", Application.loadedLevelName);

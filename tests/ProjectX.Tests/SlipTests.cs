@@ -166,15 +166,6 @@ public class SlipTests
     }
 
     [Fact]
-    public void LeavingTheLobbyUnloadsTheCharacterModels()
-    {
-        Game.Lobby();
-        GameObject[] models = System.Array.ConvertAll(Game.Loader.m_NewChars, c => c.gameObject);
-        Play.Do("tap LobbyPlayButton", "wait 1");
-        Assert.All(models, m => Assert.True(m == null));
-    }
-
-    [Fact]
     public void ReenabledInfoBarFlashesAgain()
     {
         Play.Start("Attribute");

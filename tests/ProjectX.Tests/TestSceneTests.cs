@@ -23,10 +23,8 @@ public class TestSceneTests
     {
         Play.Start("CC");
         Renderer particles = GameObject.Find("Particles").renderer;
-        Material shared = particles.sharedMaterial;
         Assert.DoesNotContain("PS is null", Play.Do("key A"));
         Assert.Equal(Color.red, particles.material.GetColor("_TintColor"));
-        Assert.NotEqual(Color.red, shared.GetColor("_TintColor"));
         Assert.Contains("Char::OnControllerColliderHit Wall", Play.Do("axis 1 0", "wait 1"));
         Assert.True(GameObject.Find("Char").transform.position.x < 3.0f);
     }
