@@ -27,14 +27,11 @@ namespace UnityEngine
         }
     }
 
-    // A bundle's assets: the host's registered prefabs looked up by name, and the bundle file itself as text.
+    // A bundle's assets: the host's registered prefabs looked up by name.
     public class AssetBundle : Object
     {
-        readonly string m_path;
-
         internal AssetBundle(string path)
         {
-            m_path = path;
             name = Path.GetFileNameWithoutExtension(path);
         }
 
@@ -46,7 +43,7 @@ namespace UnityEngine
                     Object o = Resources.Load(key, type);
                     if (o) return o;
                 }
-            return name == this.name && type.IsAssignableFrom(typeof(TextAsset)) ? TextAsset.FromFile(m_path) : null;
+            return null;
         }
 
         public AssetBundleRequest LoadAsync(string name, Type type)
@@ -56,7 +53,7 @@ namespace UnityEngine
 
         public Object[] LoadAll(Type type)
         {
-            return type.IsAssignableFrom(typeof(TextAsset)) ? new Object[] { TextAsset.FromFile(m_path) } : new Object[0];
+            return new Object[0];
         }
 
         public void Unload(bool unloadAllLoadedObjects) { m_destroyed = true; }
