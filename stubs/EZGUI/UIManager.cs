@@ -22,11 +22,6 @@ public class UIManager : MonoBehaviour
         get { return _instance; }
     }
 
-    public static bool HostDragging
-    {
-        get { return _dragObject != null; }
-    }
-
     // The host's finger is on a control only while it drags one.
     public bool DidPointerHitUI(int id)
     {

@@ -66,27 +66,9 @@ namespace UnityEngine
         const int DefaultRaycastLayers = ~(1 << 2);
         static List<(Collider, Collider)> _touching = new List<(Collider, Collider)>();
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
-        {
-            return Cast(origin, 0f, direction, out hitInfo, maxDistance);
-        }
-
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
             return Cast(origin, radius, direction, out hitInfo, maxDistance);
-        }
-
-        public static Collider[] OverlapSphere(Vector3 position, float radius)
-        {
-            List<Collider> found = new List<Collider>();
-            foreach (Shape o in Shapes(-1, true, position, radius))
-            {
-                if (Distance(position, position, radius, o, out _, out _) < 0f)
-                {
-                    found.Add(o.collider);
-                }
-            }
-            return found.ToArray();
         }
 
         // The nearest collider that a sphere (radius 0: a ray) meets along direction; ones it starts inside are skipped.

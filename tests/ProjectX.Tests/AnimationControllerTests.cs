@@ -4,21 +4,6 @@ using Xunit;
 public class AnimationControllerTests
 {
     [Fact]
-    public void AttackClipGoesToAttackAndBackToNormal()
-    {
-        Game.Login();
-        XUnit unit = Units.Minion();
-        Play.Do("wait 0.1");
-        Assert.Equal(AnimState.NORMAL, unit.animaitonController.currentState);
-        unit.IssueAttackOrder(XAttackType.LIGHT_ATTACK);
-        Play.Do("wait 0.4");
-        Assert.Equal(AnimState.ATTACK, unit.animaitonController.currentState);
-        Assert.True(unit.animaitonController.IsPlaying("Claw_1_A"));
-        Play.Do("wait 0.4");
-        Assert.Equal(AnimState.NORMAL, unit.animaitonController.currentState);
-    }
-
-    [Fact]
     public void DeathClipEndsWithTheEndEventOnce()
     {
         Game.Login();

@@ -9,7 +9,6 @@ public class BattleRuleTests
 {
     static XGameRuleManager Rules { get { return XBattleRoot.instance.gameRuleManager; } }
     static XUnit Hero { get { return Rules.player; } }
-    static XDataSlot Slot { get { return XMain.instance.commonData.currentDataSlot; } }
 
     static XUnit FirstEnemy()
     {
@@ -89,25 +88,5 @@ public class BattleRuleTests
         Assert.True(round.WinningCondition());
         Assert.DoesNotContain(true, won.Take(won.Count - 20));
         Assert.Contains("EnemyCount: 3/3", Play.Do("screen"));
-    }
-
-    // A kill gives the enemy's EXP times the hero's EXB (a minion: 60); 100 reaches level 2 with one skill point, and the bar
-    // shows the progress within the level (120 of 100..300: 0.1).
-    [Fact]
-    public void KillsAddExpAndLevelTwoComesAtTheTableValue()
-    {
-        BattleTests.ToFight();
-        List<int> exp = new List<int>();
-        BattleTests.Fight(120f, () => exp.Count >= 2, () =>
-        {
-            if (Slot.m_exp != (exp.Count == 0 ? 0 : exp.Last()))
-                exp.Add(Slot.m_exp);
-        });
-        Assert.Equal(new[] { 60, 120 }, exp);
-        Assert.Equal(2, Slot.m_level);
-        Assert.Equal(1, Slot.m_nonAllotSkillPoint);
-        XInfoBar bar = XMain.instance.ui.mainPanelOperator.battlePanelOperator.hud.infoBar;
-        Assert.Equal(0.1f, bar.expBarProgress, 3);
-        Assert.Contains("text LV: Lv 2", Play.Do("screen"));
     }
 }

@@ -252,17 +252,27 @@ public class BattleTests
         Assert.True(fled);
     }
 
+    // A kill gives the enemy's EXP times the hero's EXB (a minion: 60); 100 reaches level 2 with one skill point, and the bar
+    // shows the progress within the level (120 of 100..300: 0.1).
     [Fact]
     public void KillsGiveExpLevelUpWithItsEffectAndSkillPointsAndDropTreasures()
     {
         ToFight();
         bool levelUpSfx = false, dropped = false;
+        List<int> exp = new List<int>();
+        float bar = -1f;
         Fight(60f, () => Slot.m_level > 1 && dropped, () =>
         {
             levelUpSfx |= Play.Do("screen").Contains("LevelUp_");
             dropped |= Object.FindObjectOfType(typeof(XBaseTreasure)) != null;
+            if (Slot.m_exp != (exp.Count == 0 ? 0 : exp.Last()))
+                exp.Add(Slot.m_exp);
+            if (exp.Count == 2 && bar < 0f)
+                bar = Hud.infoBar.expBarProgress;
         });
         Assert.True(Rules.m_gameResult.totalKill >= 2);
+        Assert.Equal(new[] { 60, 120 }, exp.Take(2));
+        Assert.Equal(0.1f, bar, 3);
         Assert.Equal(2, Slot.m_level);
         Assert.Equal(1, Slot.m_nonAllotSkillPoint);
         Assert.True(levelUpSfx, "level-up effect");

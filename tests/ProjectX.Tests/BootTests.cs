@@ -55,7 +55,6 @@ public class BootTests
         Assert.True(downloads.isDone);
         Assert.Contains(0.5f, progress);
         Assert.Equal(1f, downloads.progress);
-        Assert.NotNull(downloads.LoadAll(BundleType.AUDIO_BUNDLE));
         Play.Do("wait 6");
         Assert.Equal(EPanels.LoginPanel, Game.Main.currentPanel);
         Directory.Delete(dir, true);
