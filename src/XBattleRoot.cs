@@ -84,17 +84,18 @@ public class XBattleRoot : MonoBehaviour {
     }
 
     //-------------------------------------------------------------------------
-    protected void OnDestory() {
-      
+    protected void OnDestroy() {
+        // The hero is unhooked when the battle goes, not when its stage stops, so the enemies that
+        // still run in that frame find it; the unequip callbacks of its own OnDestroy then do not
+        // reach the HUD and rule manager being torn down.
+        playerController.target = null;
     }
 
 
     //-------------------------------------------------------------------------
     private void StopStage() {
         // Rule, buff and effect state is cleared before this object is destroyed, so nothing from
-        // this battle survives into the next stage. The hero is unhooked first, so the unequip
-        // callbacks of its OnDestroy do not reach the HUD and rule manager being torn down.
-        playerController.target = null;
+        // this battle survives into the next stage.
         _m_gameRuleManager.ClearAll();
         XMain.instance.buffManager.ClearAll();
         XMain.instance.sfxManager.ClearAll();

@@ -3,7 +3,7 @@ using UnityEngine;
 
 // A shot bullet: flies along its forward at m_speed and hits the first units of the target tag
 // within m_radius on the ground plane, or is gone after m_lifeTime. Its effect rides on its Body
-// point and is let go when the bullet is destroyed.
+// point and is let go where the bullet ends: it plays its death there and goes back to the pool.
 [AddComponentMenu("ProjectX/Unit/XBullet")]
 public class XBullet : XAttachedPoint
 {
@@ -16,6 +16,7 @@ public class XBullet : XAttachedPoint
 	private XBulletEmitter _m_emitter;
 	private string _m_targetTag = string.Empty;
 	private float _m_lifeTimeCount = 0.0f;
+	private XSFX _m_playingSFX;
 
 	public Transform thisTransform
 	{
@@ -29,7 +30,7 @@ public class XBullet : XAttachedPoint
 
 		if( m_sfx != null )
 		{
-			XMain.instance.sfxManager.Create( m_sfx.name, this, 1.0f );
+			_m_playingSFX = XMain.instance.sfxManager.Create( m_sfx.name, this, 1.0f );
 		}
 	}
 
@@ -70,11 +71,22 @@ public class XBullet : XAttachedPoint
 			{
 				_m_emitter.OnBulletHit( this, hits.ToArray() );
 			}
-			Destroy( gameObject );
+			DestroyBullet();
 		}
 		else if( _m_lifeTimeCount >= m_lifeTime )
 		{
-			Destroy( gameObject );
+			DestroyBullet();
 		}
+	}
+
+	private void DestroyBullet()
+	{
+		if( _m_playingSFX != null )
+		{
+			_m_playingSFX.transform.parent = null;
+			XMain.instance.sfxManager.Delete( _m_playingSFX );
+			_m_playingSFX = null;
+		}
+		Destroy( gameObject );
 	}
 }

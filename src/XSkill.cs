@@ -521,6 +521,11 @@ public class XSkill : MonoBehaviour
                 // EXB multiplier and truncated to int.
                 _m_unit.unitAttributeOp.currentEXP +=
                     (int) (unit.unitAttributeOp.unitAttribute.m_EXP * _m_unit.unitAttributeOp.EXB());
+
+                if (_m_onKillEvent != null)
+                {
+                    _m_onKillEvent();
+                }
             }
 
             Vector3 pos;
@@ -621,6 +626,11 @@ public class XSkill : MonoBehaviour
             {
                 _m_unit.unitAttributeOp.currentEXP += 
                     (int)(unit.unitAttributeOp.unitAttribute.m_EXP * _m_unit.unitAttributeOp.EXB());
+
+                if (_m_onKillEvent != null)
+                {
+                    _m_onKillEvent();
+                }
             }
 
             Vector3 pos;

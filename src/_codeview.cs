@@ -845,6 +845,7 @@ public class XPauseWindow : MonoBehaviour
             // Time scale is set back to 1 before the stage change so the next stage does not start
             // frozen. Declining leaves the game paused.
             Time.timeScale = 1.0f;
+            Show(false);
             XMain.instance.stageMaanger.stage = GameStage.LOGIN_STAGE;
         }
     }

@@ -280,6 +280,20 @@ public class BattleTests
         Assert.Contains("text LV: Lv 2", Play.Do("screen"));
     }
 
+    // A kill made with the weapon's skill (Blaze, at full MP) is counted as a weapon kill is.
+    [Fact]
+    public void SkillKillsAreCounted()
+    {
+        ToFight();
+        XUnit enemy = null;
+        Assert.True(Until(600, () => (enemy = Enemies.FirstOrDefault(e => Dist(e) < 2f)) != null));
+        enemy.unitAttributeOp.currentHP = 1f;
+        Hero.unitAttributeOp.currentMP = 1000f;
+        Assert.Contains("ATTACK Blaze", Play.Do("tap SkillButton", "screen"));
+        Play.Do("wait 2");
+        Assert.Equal(1, Rules.m_gameResult.totalKill);
+    }
+
     // Puts a treasure 2 m to the right of the hero and runs through it; the text it shows.
     static string PickUp(string name)
     {
@@ -353,6 +367,7 @@ public class BattleTests
     public void MenuPausesResumesShowsHelpAndLeavesForTheLoginScreen()
     {
         ToFight();
+        Assert.True(Until(300, () => Enemies.Length > 0));
         Assert.Contains("PauseWindow", Play.Do("tap PauseButton", "wait 0.5", "screen"));
         Assert.Equal(0f, Time.timeScale);
         string resumed = Play.Do("tap ResumeButton", "wait 0.5", "screen");
@@ -370,11 +385,12 @@ public class BattleTests
         Assert.Contains("MessageText: Are you sure?", Play.Do("tap MenuButton", "wait 0.5", "screen"));
         Hero.unitAttributeOp.currentMP = 1000f;
         XInfoBar infoBar = Hud.infoBar;
-        Assert.DoesNotContain("Coroutine couldn't", Play.Do("tap YesButton", "wait 2"));
+        Assert.DoesNotContain("Error", Play.Do("tap YesButton", "wait 2"));
         Assert.False(infoBar.flashingMP);
         Assert.Equal("Login", Application.loadedLevelName);
         Assert.Equal(1f, Time.timeScale);
         Assert.Contains("LoginPanel", Play.Do("screen"));
+        Assert.DoesNotContain("PauseWindow", Play.Do("tap Slot0", "tap CharPlayButton", "wait 4", "tap LobbyPlayButton", "wait 6", "screen"));
     }
 
     // After the battle: the result window fills in, and leaving clears the battle.

@@ -8,7 +8,12 @@ public class BulletTests
     public void BulletHitReachesOnHitAndLowersHP()
     {
         Game.Login();
-        Engine.RegisterPrefab("Bullet/Shot", () => new GameObject("Shot").AddComponent<XBullet>().gameObject);
+        Engine.RegisterPrefab("Bullet/Shot", () =>
+        {
+            XBullet shot = new GameObject("Shot").AddComponent<XBullet>();
+            shot.m_sfx = Units.Load<XSFX>("Sfx/BuffAura");
+            return shot.gameObject;
+        });
         Engine.RegisterPrefab("Bullet/Gun", () =>
         {
             XBulletEmitter gun = new GameObject("Gun").AddComponent<XBulletEmitter>();
@@ -23,11 +28,14 @@ public class BulletTests
         Play.Do("wait 0.4");
         Assert.Equal(hp, target.unitAttributeOp.currentHP);
         Assert.NotNull(GameObject.Find("Shot(Clone)"));
-        Play.Do("wait 0.4");
+        Assert.DoesNotContain("BuffAura_Death", Play.Do("screen"));
+        string hit = Play.Do("wait 0.4", "screen");
         Assert.True(target.unitAttributeOp.currentHP < hp);
+        Assert.Contains("BuffAura_Death", hit);
         Assert.Equal(AnimState.HIT, target.animaitonController.currentState);
         Assert.Null(GameObject.Find("Shot(Clone)"));
-        Play.Do("wait 0.5");
+        string later = Play.Do("wait 0.5", "screen");
         Assert.Equal(AnimState.NORMAL, target.animaitonController.currentState);
+        Assert.DoesNotContain("BuffAura", later);
     }
 }
