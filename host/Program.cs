@@ -59,6 +59,12 @@ public static class Host
                 Engine.SetAxis("Horizontal", F(a[1]));
                 Engine.SetAxis("Vertical", F(a[2]));
                 break;
+            case "touchpad":
+                Engine.SetSecondaryTouches(a[1] == "off" ? new Touch[0] : new[] { new Touch { position = new Vector2(F(a[1]), F(a[2])) } });
+                break;
+            case "slideout":
+                Engine.NavigationHidden = a[1] == "open" ? 1 : 2;
+                break;
             case "wait":
                 Run(F(a[1]));
                 break;
@@ -68,6 +74,7 @@ public static class Host
                 foreach (string s in Engine.ScreenText)
                     output.WriteLine(s);
                 Units(output);
+                Objects(output);
                 break;
             case "quit":
                 Application.Quit();
@@ -92,6 +99,34 @@ public static class Host
         List<string> sounds = Engine.Sounds();
         if (sounds.Count > 0)
             output.WriteLine("sounds: " + string.Join(", ", sounds));
+    }
+
+    // Every other object drawn, colliding or animated (position, material, clips playing); then the vibrations since the last screen.
+    static void Objects(TextWriter output)
+    {
+        foreach (GameObject go in Object.FindObjectsOfType(typeof(GameObject)))
+        {
+            Renderer r = go.renderer;
+            Animation anim = go.animation;
+            if ((r == null && anim == null && go.GetComponent<Collider>() == null) || InUnit(go.transform))
+                continue;
+            string line = "object " + go.name + " at " + Round(go.transform.position);
+            if (r != null && r.sharedMaterial != null)
+                line += Engine.Looks(r.sharedMaterial);
+            if (anim != null)
+                foreach (AnimationState s in anim)
+                    line += s.enabled ? " playing " + s.name : "";
+            output.WriteLine(line);
+        }
+        int vibrations = Engine.TakeVibrations();
+        if (vibrations > 0)
+            output.WriteLine("vibrations: " + vibrations);
+    }
+
+    // Whether t is a unit or lies under one.
+    static bool InUnit(Transform t)
+    {
+        return t != null && (t.GetComponent<XUnit>() != null || InUnit(t.parent));
     }
 
     static string Round(Vector3 v)

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// The small test scenes of src/, started with `--scene NAME`: each is built as LAYOUT.md lists it.
+// The small test scenes of src/, started with `--scene NAME`: each holds what its scripts look up.
 static class TestScenes
 {
     public static void Register()
@@ -77,15 +77,14 @@ static class TestScenes
     {
         GameObject testbed = Scenes.Root("EventTestbed", typeof(Animation), typeof(EventTestbed));
         Animation anim = testbed.animation;
-        foreach (string clipName in new string[] { "A1", "A2" })
-        {
-            anim.AddClip(Battle.Clip(clipName, 1f, WrapMode.Default), clipName);
-        }
+        anim.AddClip(Battle.Clip("A1", 1f, WrapMode.Default), "A1");
+        anim.AddClip(Battle.Clip("A2", 1f, WrapMode.Default, new AnimationEvent { functionName = "PrintF", time = 0.5f, objectReferenceParameter = new T() }), "A2");
         anim.clip = anim.GetClip("A1");
         GameObject target = Scenes.Root("Target", typeof(CharacterController));
         GameObject pivot = Scenes.Root("CameraPivot", typeof(CameraPivot));
         GameObject cam = Scenes.Root("Camera", typeof(Camera));
         cam.transform.parent = pivot.transform;
+        cam.tag = "MainCamera";
         GameObject controller = Scenes.Root("Controller", typeof(Controller));
         controller.GetComponent<Controller>().m_target = target.GetComponent<CharacterController>();
         GameObject director = Scenes.Root("Director", typeof(Director));

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's legacy Animation (the engine is not available here): named clip states that advance with speed each frame, cross-fade weights, queued clones and AnimationEvents sent by SendMessage.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -66,7 +67,7 @@ namespace UnityEngine
         }
     }
 
-    public class Animation : Behaviour
+    public class Animation : Behaviour, IEnumerable
     {
         AnimationClip _clip;
         List<AnimationState> _states = new List<AnimationState>();
@@ -94,6 +95,8 @@ namespace UnityEngine
                 return false;
             }
         }
+
+        public IEnumerator GetEnumerator() { return _states.ToArray().GetEnumerator(); }
 
         public bool IsPlaying(string name)
         {

@@ -16,19 +16,19 @@ namespace UnityEngine
 
     public static class AndroidInput
     {
-        internal static Touch[] s_secondary = new Touch[0];
-        public static bool secondaryTouchEnabled { get { return false; } }
-        public static int touchCountSecondary { get { return s_secondary.Length; } }
+        internal static Touch[] s_secondary;
+        public static bool secondaryTouchEnabled { get { return s_secondary != null; } }
+        public static int touchCountSecondary { get { return s_secondary == null ? 0 : s_secondary.Length; } }
         public static Touch GetSecondaryTouch(int index) { return s_secondary[index]; }
     }
 
     // No Java here: objects answer with a fresh handle for object results and the default value otherwise; the
-    // configuration's navigationHidden is 1 (a slide-out game pad is open).
+    // configuration's navigationHidden is the host's (1: a slide-out game pad is open, 2: closed).
     public class AndroidJavaObject : IDisposable
     {
         public AndroidJavaObject(string className, params object[] args) { }
         public T Call<T>(string methodName, params object[] args) { return Result<T>(); }
-        public T Get<T>(string fieldName) { return fieldName == "navigationHidden" ? (T)(object)1 : Result<T>(); }
+        public T Get<T>(string fieldName) { return fieldName == "navigationHidden" ? (T)(object)Engine.NavigationHidden : Result<T>(); }
         public T GetStatic<T>(string fieldName) { return Result<T>(); }
         public void Dispose() { }
         static T Result<T>() { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("") : default(T); }

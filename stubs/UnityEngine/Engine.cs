@@ -20,6 +20,7 @@ namespace UnityEngine
 
         public static bool QuitRequested { get; internal set; }
         public static string DeviceModel { get; set; } = "PC";
+        public static int NavigationHidden { get; set; } = 1;
         public static List<string> ScreenText { get; } = new List<string>();
         public static string ResourcesFolder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
@@ -28,6 +29,7 @@ namespace UnityEngine
         public static void SetKey(KeyCode key, bool down) { Input.SetKey(key, down); }
         public static void SetAxis(string name, float value) { Input.s_axes[name] = value; }
         public static void SetTouches(Touch[] touches) { Input.s_touches = touches ?? new Touch[0]; }
+        public static void SetSecondaryTouches(Touch[] touches) { AndroidInput.s_secondary = touches; }
         internal static void AddScreenLine(string line) { ScreenText.Add(line); }
 
         // The clips sounding now on the active audio sources (played or one-shot).
@@ -41,6 +43,23 @@ namespace UnityEngine
                     foreach (KeyValuePair<AudioClip, float> shot in a.m_shots) names.Add(shot.Key.name);
                 }
             return names;
+        }
+
+        // The times the device vibrated since the last call.
+        public static int TakeVibrations()
+        {
+            int n = Handheld.s_vibrations;
+            Handheld.s_vibrations = 0;
+            return n;
+        }
+
+        // A material's colours and texture offsets as set, each after a space, e.g. " _TintColor RGBA(1.000, 0.000, 0.000, 1.000)".
+        public static string Looks(Material m)
+        {
+            string s = "";
+            foreach (KeyValuePair<string, Color> c in m._colors) s += " " + c.Key + " " + c.Value;
+            foreach (KeyValuePair<string, Vector2> o in m._offsets) s += " " + o.Key + " offset " + o.Value;
+            return s;
         }
 
         public static void Reset()
@@ -58,6 +77,9 @@ namespace UnityEngine
             Input.Reset();
             QuitRequested = false;
             DeviceModel = "PC";
+            NavigationHidden = 1;
+            AndroidInput.s_secondary = null;
+            Handheld.s_vibrations = 0;
             Random.seed = 0;
             ScreenText.Clear();
             Application.s_loadedLevelName = "";

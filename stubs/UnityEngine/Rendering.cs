@@ -16,8 +16,8 @@ namespace UnityEngine
     public class Material : Object
     {
         public Shader shader;
-        Dictionary<string, Color> _colors = new Dictionary<string, Color>();
-        Dictionary<string, Vector2> _offsets = new Dictionary<string, Vector2>();
+        internal Dictionary<string, Color> _colors = new Dictionary<string, Color>();
+        internal Dictionary<string, Vector2> _offsets = new Dictionary<string, Vector2>();
         Dictionary<string, Vector2> _scales = new Dictionary<string, Vector2>();
 
         public Material(Shader shader) { this.shader = shader; }

@@ -22,11 +22,13 @@ public class TestSceneTests
     public void CCSceneTintsTheParticlesAndHitsTheWall()
     {
         Play.Start("CC");
-        Renderer particles = GameObject.Find("Particles").renderer;
-        Assert.DoesNotContain("PS is null", Play.Do("key A"));
-        Assert.Equal(Color.red, particles.material.GetColor("_TintColor"));
-        Assert.Contains("Char::OnControllerColliderHit Wall", Play.Do("axis 1 0", "wait 1"));
-        Assert.True(GameObject.Find("Char").transform.position.x < 3.0f);
+        Assert.DoesNotContain("_TintColor", Play.Do("screen"));
+        string tinted = Play.Do("key A", "screen");
+        Assert.DoesNotContain("PS is null", tinted);
+        Assert.Contains("object Particles at (0, 0, 0) _TintColor RGBA(1.000, 0.000, 0.000, 1.000)", tinted);
+        string moved = Play.Do("axis 1 0", "wait 1", "screen");
+        Assert.Contains("Char::OnControllerColliderHit Wall", moved);
+        Assert.Contains("object Char at (2, 0, 0)", moved);
     }
 
     [Fact]
@@ -64,9 +66,8 @@ public class TestSceneTests
     public void PhysicsSceneFollowsTheTargetWithinItsLimits()
     {
         Play.Start("Physics");
-        Animation anim = GameObject.Find("EventTestbed").animation;
-        Play.Do("key F1", "wait 0.5");
-        Assert.True(anim.IsPlaying("A2"));
+        Assert.Contains("object EventTestbed at (0, 0, 0) playing A2", Play.Do("key F1", "screen"));
+        Assert.Contains("EventTestbed", Play.Do("wait 0.5"));
         Play.Do("axis 1 1", "wait 1");
         Transform target = GameObject.Find("Target").transform;
         Transform pivot = GameObject.Find("CameraPivot").transform;
