@@ -71,7 +71,7 @@ namespace UnityEngine
             return Cast(origin, radius, direction, out hitInfo, maxDistance);
         }
 
-        // The nearest collider that a sphere (radius 0: a ray) meets along direction; ones it starts inside are skipped.
+        // The nearest collider that a sphere meets along direction; ones it starts inside are skipped.
         static bool Cast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = new RaycastHit();
