@@ -137,7 +137,7 @@ public class Controller : MonoBehaviour
         {
             // Vertical input drives world z, and y stays 0.
             Vector3 v3 = new Vector3( dir.x, 0.0f, dir.y );
-            MoveRotate( v3, m_movingSpeed * Time.deltaTime );
+            MoveRotate( v3, m_movingSpeed * Time.deltaTime * magnitude );
         }
 	}
 

@@ -95,7 +95,7 @@ public class Unit : MonoBehaviour
 
     private void MPIsFillCallback()
     {
-        m_message = "HP is FILL!!";
+        m_message = "MP is FILL!!";
     }
 
     private void MPIsEmptyCallback()

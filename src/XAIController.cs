@@ -101,6 +101,8 @@ internal class XAIRunState : XAIState
         {
             XUnit recentUnit;
             float distance = ai.CalPriorityOne(out recentUnit);
+            if (recentUnit == null)
+                return;
 
             float backDist = ai.target.weapon.maxAttackDist * _m_multiple;
 
@@ -434,7 +436,7 @@ public class XAIController : MonoBehaviour
         }
     }
 
-    protected void OnDestory()
+    protected void OnDestroy()
     {
         if (_m_progressBar != null)
         {

@@ -123,7 +123,9 @@ public class XAudio : MonoBehaviour {
                 // after a clip ends.
                 _m_curDelay -= Time.deltaTime;
 
-                if ( _m_curDelay <= 0f ) {
+                if ( _m_curDelay <= 0f && m_audioClips.Count > 0 ) {
+                    // A clip removed from the list can leave the index past its end.
+                    _m_curPlay %= m_audioClips.Count;
                     _Play( m_audioClips[_m_curPlay] );
                     _m_curDelay = m_delayTime;
 

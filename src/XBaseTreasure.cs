@@ -72,8 +72,8 @@ public class XBaseTreasure : MonoBehaviour
     {
         Run();
         
-        // Lifetime only counts until something enters the trigger; after that the pickup
-        // disappears only through the text timer.
+        // Lifetime only counts until a unit uses the pickup; after that it disappears through the
+        // text timer.
         if (_m_startLifeCount)
         {
             if (_m_lifeTimeCount >= m_lifeTime)
@@ -121,10 +121,7 @@ public class XBaseTreasure : MonoBehaviour
             return;
         }
 
-        // The lifetime stops at the first contact of any collider, even one that is not a unit or
-        // does not use the pickup, so such a treasure never expires by time.
-        _m_startLifeCount = false;
-		
+
 
         XUnit unit = other.gameObject.GetComponent<XUnit>();
         if (unit != null)
@@ -139,11 +136,12 @@ public class XBaseTreasure : MonoBehaviour
                 isUsed = ProcessEnemyDefine(ref unit);
             }
 
-            // The text timer only starts if a SpriteText child exists; without one, a used
-            // treasure stays in the scene.
+            // Only a unit that uses the pickup stops its lifetime. The text timer then removes it, or
+            // at once without a SpriteText child.
             if (isUsed)
             {
                 _m_isUsed = true;
+                _m_startLifeCount = false;
                 if (_m_sfx != null)
                 {
                     XMain.instance.sfxManager.Delete(ref _m_sfx);
@@ -152,6 +150,10 @@ public class XBaseTreasure : MonoBehaviour
                 {
                     _m_text.enabled = true;
                     _m_startTimeCount = true;
+                }
+                else
+                {
+                    Destroy(gameObject);
                 }
             }
         }

@@ -212,6 +212,7 @@ public class XCommonData
             {
                 XDebug.LogError("Reset slot " + m_currentSlotDataIndex + " fail!");
             }
+            _m_currentDataSlot = _m_DataSlots[m_currentSlotDataIndex];
         }
     }
 

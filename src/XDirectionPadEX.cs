@@ -115,7 +115,8 @@ public class XDirectionPadEX : XBaseButton
                {               
 	                _m_firstOne = false;
 	                // show the two sprite
-	                if (directionTouch.phase == TouchPhase.Began)
+	                // A finger newly taken starts the pad even if it slid in already moving.
+	                if (directionTouch.phase == TouchPhase.Began || preDirFingerId == -1)
 	                {
 	                    _m_centerPos = directionTouch.position;
 	                    _m_directionPad = Vector3.zero;                                       

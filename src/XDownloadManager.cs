@@ -301,14 +301,16 @@ public class XDownloadManager : MonoBehaviour {
     {
       XDownloadPath data = m_downlaodURL[_m_curIndex];
       
-      // An entry already cached at this version is skipped and never added to _m_bundles, so Load
-      // finds no bundle for it.
+      // An entry already cached at this version is not downloaded again; its bundle is taken from
+      // the cache.
       if(!Caching.IsVersionCached(data.m_path, data.m_versionNum))
       {
         _m_www = WWW.LoadFromCacheOrDownload(data.m_path, data.m_versionNum);
       }
       else
       {
+        _m_bundles.Add(data.m_type, WWW.LoadFromCacheOrDownload(data.m_path, data.m_versionNum).assetBundle);
+        
         // Each entry counts for an equal 1/N of progress. Example: with 4 entries, the second at
         // 50% shows 0.25 + 0.5/4 = 0.375.
         _m_tempProgress += 1.0f / _m_totalProgress;

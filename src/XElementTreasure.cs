@@ -133,7 +133,7 @@ public class XHPTreasure : XBaseTreasure
 
 
 
-[AddComponentMenu("ProjectX/SystemModule/XHealthTreasure")]
+[AddComponentMenu("ProjectX/SystemModule/XManaTreasure")]
 public class XMPTreasure : XBaseTreasure
 {
     public float m_MP;

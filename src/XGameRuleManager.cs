@@ -358,7 +358,6 @@ public class XGameRuleManager : MonoBehaviour
 			return null;
 		
 		int lastPercentage = 0;
-		Random.seed = Time.frameCount;
 		int percentage = Random.Range(0, 100);
 		XTreasureData data = null;
 		foreach(XTreasureData treasure in m_treasures)

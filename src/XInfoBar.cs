@@ -284,7 +284,9 @@ public class XInfoBar : MonoBehaviour {
         // The flashing flags are cleared with their coroutines, so a later set to true restarts
         // flashing.
         StopAllCoroutines();
+        _m_hpBar.SetColor(Color.white);
         _m_mpBar.SetColor(Color.white);
+        _m_expBar.SetColor(Color.white);
         _m_isHPFlashing = _m_isMPFlashing = _m_isEXPFlashing = false;
     }
 

@@ -258,6 +258,8 @@ public class XLoginPanelOpeartor : XBasePanelOperator {
     protected void OnDestroy()
     {
         XMain.instance.commonData.m_costMoneyEvent -= new XCommonData.CostMoneyHandler(CostMoneyHandler);
+        XLoginStage stage = (XLoginStage)XMain.instance.stageMaanger.GetStage(GameStage.LOGIN_STAGE);
+        stage.m_loadSceneDoneEvent -= new XBaseStage.LoadSceneDoneHandler(LoadSceneDone);
     }
 
     private void CostMoneyHandler(int totalMoney)

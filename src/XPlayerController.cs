@@ -62,6 +62,8 @@ public class XPlayerController : MonoBehaviour
 				_m_target.weapon.onKillEvent -= _tempRuleMgr.OnKillCallback;
 				_m_target.weapon.onShakeCameraEvent -= ShakeCameraCallback;
                 _m_target.animaitonController.m_shakeCameraEvent -= ShakeCameraCallback;
+                _m_target.animaitonController.m_lerpAmbLightBeginEvent -= LerpAmbLightBegin;
+                _m_target.animaitonController.m_lerpAmbLightEndEvent -= LerpAmbLightEnd;
             }
 
 			_m_target = value;
@@ -112,12 +114,12 @@ public class XPlayerController : MonoBehaviour
 
 	/// <summary>
 	/// A new call restarts from the current ambient colour, so a fade already under way blends on
-	/// without a jump. The elapsed-time counter is not reset here, so a call made mid-fade only
-	/// gets the time that is left.
+	/// without a jump. The elapsed-time counter starts again, so each call gets its whole time.
 	/// </summary>
 	public void LerpAmbLight(Color targetColor, float time)
 	{
 		_m_lerpAmbColor = true;
+		_m_lerpAmbTimeCount = 0.0f;
 		_m_currentAmbColor = RenderSettings.ambientLight;
 		_m_targetAmbColor = targetColor;
 		_m_lerpAmbTime = time;

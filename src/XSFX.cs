@@ -225,6 +225,10 @@ public class XSFX : XAttachedItem
                         _m_standSFX[_m_standSFX.clip.name].speed = _m_speed;
                         _m_standSFX.Play();
                         PlayParticleSystem(_m_standPss);
+                        if (_m_audio != null && !_m_mute)
+                        {
+                            _m_audio.PlayWithIndex(1);
+                        }
                     }
                     _m_state = SFXState.StandState;
                 }

@@ -78,7 +78,7 @@ public class XSFXManager : MonoBehaviour
 		_m_thisTransform = transform;
 	}
 	
-	protected void OnDestory()
+	protected void OnDestroy()
 	{
 		ClearAll();
 	}
@@ -147,8 +147,9 @@ public class XSFXManager : MonoBehaviour
 		if(_m_sfxMapQueue.TryGetValue(sfx.name, out queue))
 		{
 			sfx.gameObject.SetActiveRecursively(false);
-			// The local transform is reset so the next Create starts from a neutral pose, since
-			// attached effects keep their parent.
+			// A pooled effect comes back under the manager, so it outlives the unit it was attached
+			// to and the next Create starts from a neutral pose.
+			sfx.transform.parent = _m_thisTransform;
 			sfx.transform.localPosition = Vector3.zero;
 			sfx.transform.localRotation = Quaternion.identity;
 			

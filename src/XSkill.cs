@@ -39,10 +39,6 @@ public class XSkill : MonoBehaviour
 
         public virtual bool IssuseCondition()
         {
-            // Reseeding with the frame count means every call in the same frame gets the same
-            // roll.
-            UnityEngine.Random.seed = Time.frameCount;
-
             // Integer Range excludes the upper bound, so nProb is 1..99; the buff issues when the
             // roll is at or above m_issuseProb, e.g. 30 gives rolls 30..99.
             int nProb = UnityEngine.Random.Range(1, 100);
@@ -226,12 +222,15 @@ public class XSkill : MonoBehaviour
             _m_freeze = false;
         }
         
+        // An each-frame attack window still open would otherwise keep attacking with no unit.
+        _m_attackData = null;
         _m_unit = null;
     }
 
     public void ClearEvent()
     {
         _m_onHitEvent = null;
+        _m_onKillEvent = null;
         _m_onShakeCameraEvent = null;
     }
 

@@ -848,7 +848,7 @@ public class XUnit : MonoBehaviour
                     {
                         XBuff list0Buff = buffList[0];
 
-                        if (exclusiveBuff.name + "(Clone)" == list0Buff.name)//! If buff exclusive an existBuff, we should remove the existBuff
+                        if (exclusiveBuff != null && exclusiveBuff.name + "(Clone)" == list0Buff.name)//! If buff exclusive an existBuff, we should remove the existBuff
                         {
                             foreach (XBuff removedBuff in buffList)
                             {
@@ -954,7 +954,6 @@ public class XUnit : MonoBehaviour
 	private float IsCritial( float percentage )
 	{
 		// 判定是否會爆擊
-		UnityEngine.Random.seed = (int)(Time.time*1000.0f);
 		float xx = UnityEngine.Random.Range( 1, 10000);
 		if( xx <= percentage*10000.0f )
 		{

@@ -327,9 +327,8 @@ public class XUnitAttributeOperator {
   /// <returns></returns>
   public virtual float Critical()
   {
-    // Rises with level and falls as CRT grows. Example: level 10, CRT 0 gives 10/55*0.01, about
-    // 0.0018.
-    return currentLV / ( attribute.GetCRT() * 0.4f + 55.0f ) * 0.01f;
+    // Rises as CRT grows and falls with level. Example: level 10, CRT 118 gives 118/59*0.01, 0.02.
+    return attribute.GetCRT() / ( currentLV * 0.4f + 55.0f ) * 0.01f;
   }
   
   /// <summary>
@@ -390,9 +389,8 @@ public class XUnitAttributeOperator {
   /// <param name="type"></param>
   public void AllotSkillPoint(SkillPointType type, int point)
   {
-    // Only checks that some point is available, not that point fits within the remainder, so the
-    // pool can go negative.
-    if(nonAllotSkillPoint > 0)
+    // The points asked for must fit within the remainder, so the pool never goes negative.
+    if(nonAllotSkillPoint > 0 && point <= nonAllotSkillPoint)
     {
       XSkillPoint skillPoint = XMain.instance.commonData.currentDataSlot.m_skillPoint;
       

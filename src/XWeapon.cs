@@ -111,11 +111,11 @@ public class XWeapon : MonoBehaviour
     {
         set
         {
-            // Stored level is clamped to 0..m_maxLevel-1, e.g. 7 with m_maxLevel 5 gives 4, but
-            // the skill receives the unclamped value.
+            // Stored level is clamped to 0..m_maxLevel-1, e.g. 7 with m_maxLevel 5 gives 4, and
+            // the skill receives the same level.
             _m_currentLevel = Mathf.Clamp(value, 0, m_maxLevel - 1);
             if (_m_skill != null)
-                _m_skill.currentLevel = value;
+                _m_skill.currentLevel = _m_currentLevel;
         }
 
         get
@@ -245,6 +245,7 @@ public class XWeapon : MonoBehaviour
         }
 
         transform.parent = null;
+        _m_attackData = null;
         _m_unit = null;
     }
     /// <summary>
@@ -253,6 +254,7 @@ public class XWeapon : MonoBehaviour
     public void ClearEvent()
     {
         _m_onHitEvent = null;
+        _m_onKillEvent = null;
         _m_onShakeCameraEvent = null;
 
         if (_m_skill != null)

@@ -914,19 +914,20 @@ public class XProgressBar : MonoBehaviour
 	protected void Update()
 	{
         // The global HP-bar setting is checked every frame, so changing it takes effect at once
-        // without any notification.
+        // without any notification. The bar is hidden, not deactivated, since it shares this
+        // object and Update must keep running to show it again.
         if (XMain.instance.m_setting.m_showHPProgress)
         {
-            if (!_m_progressBar.gameObject.active)
+            if (_m_progressBar.IsHidden())
             {
-                _m_progressBar.gameObject.active = true;
+                _m_progressBar.Hide(false);
             }
         }
         else
         {
-            if (_m_progressBar.gameObject.active)
+            if (!_m_progressBar.IsHidden())
             {
-				_m_progressBar.gameObject.active = false;
+				_m_progressBar.Hide(true);
             }
         }
 		

@@ -33,6 +33,11 @@ public class SpriteBase : MonoBehaviour
         hidden = hide;
     }
 
+    public bool IsHidden()
+    {
+        return hidden;
+    }
+
     public void SetSize(float w, float h)
     {
         width = w;

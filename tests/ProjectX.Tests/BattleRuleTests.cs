@@ -17,13 +17,14 @@ public class BattleRuleTests
     }
 
     // Physical damage (PD less the defence) plus the element's magic damage, times the step's hurt percentage, times 1.5 on a
-    // critical; the critical chance grows with the level (here 40: about 0.7%).
+    // critical; the critical chance grows with CRT, 10 a DEX point, and falls with the level (here DEX 5, level 40: about 0.7%).
     [Fact]
     public void DamageFollowsAttributesAndHurtPercentageAndCriticalIsRare()
     {
         PlayerPrefs.DeleteAll();
         PlayerPrefs.SetInt("STATE0", (int)XDataSlot.State.USED);
         PlayerPrefs.SetInt("LV0", 40);
+        PlayerPrefs.SetInt("DEX0", 5);
         Play.Restart();
         Play.Do("wait 6", "tap Slot0", "tap CharPlayButton", "wait 4", "tap LobbyPlayButton", "wait 6", "tap HelpCloseButton", "wait 5");
         XUnit hero = Hero, enemy = FirstEnemy();
@@ -81,12 +82,12 @@ public class BattleRuleTests
         BattleTests.Fight(200f, () => round.WinningCondition() || Hero.unitAttributeOp.currentHP <= 0, () =>
         {
             most = Math.Max(most, UnityEngine.Object.FindObjectsOfType(typeof(XAIController)).Length);
-            won.Add(round.WinningCondition());
+            won.Add(round.WinningCondition() && Rules.m_gameResult.totalKill < 3);
         });
         Assert.Equal(1, most);
         Assert.Equal(3, Rules.m_gameResult.totalKill);
         Assert.True(round.WinningCondition());
-        Assert.DoesNotContain(true, won.Take(won.Count - 20));
+        Assert.DoesNotContain(true, won);
         Assert.Contains("EnemyCount: 3/3", Play.Do("screen"));
     }
 }

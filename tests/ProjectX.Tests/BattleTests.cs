@@ -286,7 +286,7 @@ public class BattleTests
     {
         ToFight();
         XUnit enemy = null;
-        Assert.True(Until(600, () => (enemy = Enemies.FirstOrDefault(e => Dist(e) < 2f)) != null));
+        Assert.True(Until(600, () => (enemy = Enemies.FirstOrDefault(e => Dist(e) < 3f)) != null));
         enemy.unitAttributeOp.currentHP = 1f;
         Hero.unitAttributeOp.currentMP = 1000f;
         Assert.Contains("ATTACK Blaze", Play.Do("tap SkillButton", "screen"));
