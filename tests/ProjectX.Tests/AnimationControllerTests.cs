@@ -21,6 +21,26 @@ public class AnimationControllerTests
         Assert.Equal(AnimState.DEATH, unit.animaitonController.currentState);
         Assert.Equal(1, ends);
     }
+
+    // An effect that played on a unit goes back to the pool and comes out alive, where it is asked for, after that unit is gone.
+    [Fact]
+    public void PooledEffectOutlivesTheUnitItPlayedOn()
+    {
+        Game.Login();
+        XUnit unit = Units.Minion();
+        Play.Do("wait 0.1");
+        XSFX hit = XMain.instance.sfxManager.Create("Hit", unit, XAttachedRefPoint.Body, 1f);
+        Play.Do("wait 0.5");
+        XMain.instance.sfxManager.Delete(hit);
+        Play.Do("wait 0.5");
+        Object.Destroy(unit.gameObject);
+        Play.Do("wait 0.1");
+        XSFX again = XMain.instance.sfxManager.Create("Hit", new Vector3(5f, 0f, 0f), 1f);
+        Assert.True(again == hit);
+        Play.Do("wait 0.1");
+        Assert.True(again.gameObject.active);
+        Assert.Equal(new Vector3(5f, 0f, 0f), again.transform.position);
+    }
 }
 
 // Units made as a round makes them: an NPC info instantiates the unit and equips its skin and weapon. They are

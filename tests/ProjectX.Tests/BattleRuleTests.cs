@@ -47,6 +47,23 @@ public class BattleRuleTests
         Assert.InRange(crits, 1, hits / 50);
     }
 
+    // Skill points are allotted from the pool only as far as it goes; DEX raises the critical chance.
+    [Fact]
+    public void SkillPointsAreAllottedOnlyWithinThePool()
+    {
+        Game.LoginWithSavedSlot0(1);
+        Play.Do("tap Slot0", "tap CharPlayButton", "wait 4", "tap LobbyPlayButton", "wait 6");
+        XUnitAttributeOperator h = Hero.unitAttributeOp;
+        h.AllotSkillPoint(SkillPointType.DEX, 2);
+        Assert.Equal(1, h.nonAllotSkillPoint);
+        Assert.Equal(1, XMain.instance.commonData.currentDataSlot.m_skillPoint.m_DEX);
+        float critical = h.Critical();
+        h.AllotSkillPoint(SkillPointType.DEX, 1);
+        Assert.Equal(0, h.nonAllotSkillPoint);
+        Assert.Equal(2, XMain.instance.commonData.currentDataSlot.m_skillPoint.m_DEX);
+        Assert.True(h.Critical() > critical);
+    }
+
     // A press during a step is kept and plays the next step when the step opens its combo window; a press after the step has
     // ended starts again at the first step; a skill key starts a new command.
     [Fact]

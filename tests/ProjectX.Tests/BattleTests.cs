@@ -134,6 +134,49 @@ public class BattleTests
         XCameraRange range = XBattleRoot.instance.GetComponentInChildren<XCameraRange>();
         Assert.True(Hero.transform.position.z > range.m_cameraLimitedRangeMax.y + 2f);
         Assert.InRange(XBattleRoot.instance.director.m_camera.transform.position.z, range.m_cameraLimitedRangeMax.y - 1f, range.m_cameraLimitedRangeMax.y);
+
+        // A finger that slides onto the pad's side already moving steers from where it came in.
+        XDirectionPadEX dirPad = (XDirectionPadEX)Object.FindObjectOfType(typeof(XDirectionPadEX));
+        Engine.SetTouches(new[] { new Touch { position = new Vector2(pad.x + 50f, pad.y + 40f), phase = TouchPhase.Moved } });
+        Play.Do("wait 0.0333");
+        Engine.SetTouches(new[] { new Touch { position = new Vector2(pad.x + 80f, pad.y + 40f), phase = TouchPhase.Moved } });
+        Play.Do("wait 0.0333");
+        Engine.SetTouches(null);
+        Assert.Equal(new Vector3(30f, 0f, 0f), dirPad.movingDir);
+    }
+
+    // The battle music loops on; with its clip taken out of the list the loop plays nothing, and it plays the clip again once
+    // it is back.
+    [Fact]
+    public void BattleMusicLoopGoesOnWhenItsClipIsTakenOutAndBack()
+    {
+        ToFight();
+        XAudio music = XBattleRoot.instance.xAudio;
+        AudioClip bgm = music.m_audioClips[0];
+        music.RemoveAudioClip(bgm.name);
+        music.Stop();
+        music.Play();
+        string output = Play.Do("wait 2", "screen");
+        Assert.DoesNotContain("Error", output);
+        Assert.DoesNotContain("BattleBGM", output);
+        music.AddAudioClip(bgm);
+        Assert.Contains("BattleBGM", Play.Do("wait 2", "screen"));
+    }
+
+    // The HP-bar setting hides the enemies' bars and shows them again.
+    [Fact]
+    public void HpBarSettingHidesTheEnemyBarsAndShowsThemAgain()
+    {
+        ToFight();
+        Assert.True(Until(300, () => Enemies.Length > 0));
+        XProgressBar bar = ((XAIController)Object.FindObjectOfType(typeof(XAIController))).progressBar;
+        XMain.instance.m_setting.m_showHPProgress = false;
+        Play.Do("wait 0.1");
+        Assert.True(bar.GetComponent<UIProgressBar>().IsHidden());
+        XMain.instance.m_setting.m_showHPProgress = true;
+        Play.Do("wait 0.1");
+        Assert.True(bar.gameObject.active);
+        Assert.False(bar.GetComponent<UIProgressBar>().IsHidden());
     }
 
     [Fact]

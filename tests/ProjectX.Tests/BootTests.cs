@@ -57,6 +57,13 @@ public class BootTests
         Assert.Equal(1f, downloads.progress);
         Play.Do("wait 6");
         Assert.Equal(EPanels.LoginPanel, Game.Main.currentPanel);
+
+        // A second run finds the bundles cached at their version and still loads them.
+        downloads.UnLoadAll();
+        downloads.Initial();
+        Play.Do("wait 0.1");
+        Assert.True(downloads.isDone);
+        Assert.NotNull(downloads.LoadAsync(BundleType.AUDIO_BUNDLE, "Ready"));
         Directory.Delete(dir, true);
     }
 }

@@ -108,6 +108,19 @@ public class SlipTests
         Assert.Equal(AnimState.ATTACK, enemy.animaitonController.currentState);
     }
 
+    // With no hero on the field (none yet, or dead) an enemy stays where it is.
+    [Fact]
+    public void EnemyWithNoHeroStays()
+    {
+        Game.Login();
+        XAIController prefab = Units.Load<XAIController>("AI/Minion");
+        prefab.m_showHPInfo = false;
+        XUnit enemy = Units.Minion(2f);
+        ((XAIController)Object.Instantiate(prefab)).SetTarget(enemy, null);
+        Assert.DoesNotContain("Error", Play.Do("wait 0.5"));
+        Assert.Equal(new Vector3(0f, 0f, 2f), enemy.transform.position);
+    }
+
     [Fact]
     public void SecondPressInTheComboWindowPlaysTheNextStep()
     {
@@ -134,6 +147,10 @@ public class SlipTests
         Play.Do("wait 0.5");
         Assert.Equal(AnimState.ATTACK, unit.animaitonController.currentState);
         Assert.True(unit.transform.position.z > 0.5f);
+
+        // Taken off its unit while its hits repeat each frame, the skill stops hitting.
+        unit.UnEquipSkill(System.Array.Find(unit.GetComponentsInChildren<XSkill>(), s => s.m_attackData.m_tag == "Whirlwind"));
+        Assert.DoesNotContain("Error", Play.Do("wait 0.3"));
     }
 
     // The host's lobby shares the login's loader, which already holds the slot character; a panel with a

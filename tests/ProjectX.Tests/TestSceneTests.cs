@@ -77,5 +77,10 @@ public class TestSceneTests
         Transform cam = pivot.Find("Camera");
         Assert.Equal(pivot.position.y + 141.42f, cam.position.y, 1);
         Assert.Equal(pivot.position.z - 141.42f, cam.position.z, 1);
+
+        // Half the stick, half the speed.
+        float x = target.position.x;
+        Play.Do("axis 0.5 0", "wait 1");
+        Assert.InRange(target.position.x - x, 4.5f, 5.5f);
     }
 }
