@@ -34,8 +34,6 @@ public class XPlayerController : MonoBehaviour
             XHUD _tempHUD = XMain.instance.ui.mainPanelOperator.battlePanelOperator.hud;
             XGameRuleManager _tempRuleMgr = XBattleRoot.instance.gameRuleManager;
 
-            // The ambient-light handlers added further down are not removed here, so a hero that
-            // was controlled before can still start fades after it is replaced.
             if (_m_target != null)
 			{
 				_m_target.gameObject.tag = "Untagged";

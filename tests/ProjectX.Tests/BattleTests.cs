@@ -219,6 +219,24 @@ public class BattleTests
         Assert.Equal(2, Rules.m_gameResult.totalUsedSkill);
     }
 
+    // A skill dims the light while it plays; a hero that is no longer the one controlled dims nothing.
+    [Fact]
+    public void SkillDimsTheLightOnlyForTheControlledHero()
+    {
+        ToFight();
+        Play.Do("tap SkillButton", "wait 0.3");
+        Assert.Equal(0.5f, RenderSettings.ambientLight.r, 3);
+        Play.Do("wait 1.5");
+        Assert.Equal(1f, RenderSettings.ambientLight.r, 3);
+        XUnit old = Hero;
+        XBattleRoot.instance.playerController.target = Units.Make("WuBaJing", "WuBaJingSkin1", "Stick_2");
+        old.unitAttributeOp.currentMP = 100f;
+        Play.Do("wait 0.1");
+        Assert.True(old.IssueAttackOrder(XAttackType.SKILL_1));
+        Play.Do("wait 0.3");
+        Assert.Equal(1f, RenderSettings.ambientLight.r, 3);
+    }
+
     [Fact]
     public void HitsLowerHpBarsAndAddScoreComboKnockBackShakeAndFreeze()
     {
