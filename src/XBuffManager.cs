@@ -52,7 +52,7 @@ public class XBuffManager : MonoBehaviour  {
     enabled = false;
   }
   
-  protected void OnDestory()
+  protected void OnDestroy()
   {
     ClearAll();
   }
