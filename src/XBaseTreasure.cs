@@ -121,8 +121,6 @@ public class XBaseTreasure : MonoBehaviour
             return;
         }
 
-
-
         XUnit unit = other.gameObject.GetComponent<XUnit>();
         if (unit != null)
         {
