@@ -102,7 +102,9 @@ internal class XAIRunState : XAIState
             XUnit recentUnit;
             float distance = ai.CalPriorityOne(out recentUnit);
             if (recentUnit == null)
+            {
                 return;
+            }
 
             float backDist = ai.target.weapon.maxAttackDist * _m_multiple;
 
