@@ -72,10 +72,10 @@ public class XDirectionPad : XBaseButton {
 			if(_m_repeat)
 			{
 				Vector3 touchPosInViewPort = _m_dirButton.renderCamera.ScreenToWorldPoint(ptr.devicePos);
-				Vector2 buttonCenter = new Vector2(touchPosInViewPort.x, touchPosInViewPort.y);
+				Vector2 touchWorldPos = new Vector2(touchPosInViewPort.x, touchPosInViewPort.y);
 				
 				Vector2 buttonWorldPos = new Vector2(_m_dirButtonTrans.position.x, _m_dirButtonTrans.position.y);
-				Vector2 distance = buttonCenter - buttonWorldPos;
+				Vector2 distance = touchWorldPos - buttonWorldPos;
 				// Clamping keeps the knob inside the pad; a touch 140 units right with the 70
 				// limit puts the knob at 70.
 				distance = Vector2.ClampMagnitude(distance, m_limitedSpriteMove);

@@ -123,21 +123,21 @@ public class XDirectionPadEX : XBaseButton
 	                    
 	                    // m_centerSprite is used here before its null check below, so it must be
 	                    // assigned.
-	                    Vector3 call = m_centerSprite.renderCamera.ScreenToWorldPoint(new Vector3(_m_centerPos.x,_m_centerPos.y,0.0f));
-	                    call.z = 0.0f;
+	                    Vector3 centerWorldPos = m_centerSprite.renderCamera.ScreenToWorldPoint(new Vector3(_m_centerPos.x,_m_centerPos.y,0.0f));
+	                    centerWorldPos.z = 0.0f;
 	                    
 	                    // control the center sprite
 	                    if (m_centerSprite != null)
 	                    {
 	                        m_centerSprite.gameObject.active = true;
-	                        m_centerSprite.transform.position = call;
+	                        m_centerSprite.transform.position = centerWorldPos;
 	                    }
 	                    
 	                    // control the dir sprite
 	                    if (m_dirSprite != null)
 	                    {
 	                        m_dirSprite.gameObject.active = true;
-	                        m_dirSprite.transform.position = call;
+	                        m_dirSprite.transform.position = centerWorldPos;
 	                    }
 	                }
 	                // move the sprite

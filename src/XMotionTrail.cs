@@ -136,14 +136,14 @@ public class XMotionTrail : MonoBehaviour
 	{
 		// This copies the local-to-world matrix and forces its diagonal to 1, so the gizmo points
 		// keep translation but lose scale.
-		Matrix4x4 worldToLocal = transform.localToWorldMatrix; 
-		worldToLocal.m00 = 1;
-		worldToLocal.m11 = 1;
-		worldToLocal.m22 = 1;
-		worldToLocal.m33 = 1;
+		Matrix4x4 localToWorld = transform.localToWorldMatrix; 
+		localToWorld.m00 = 1;
+		localToWorld.m11 = 1;
+		localToWorld.m22 = 1;
+		localToWorld.m33 = 1;
 		
-		Vector3 p1 = worldToLocal.MultiplyPoint(m_refStartPoint);
-		Vector3 p2 = worldToLocal.MultiplyPoint(m_refEndPoint);
+		Vector3 p1 = localToWorld.MultiplyPoint(m_refStartPoint);
+		Vector3 p2 = localToWorld.MultiplyPoint(m_refEndPoint);
 		
 		Gizmos.DrawWireSphere(p1, 0.02f);
 		Gizmos.DrawWireSphere(p2, 0.02f);

@@ -297,8 +297,8 @@ public class XPlayerController : MonoBehaviour
 			}
 			else if (AndroidInput.secondaryTouchEnabled)
 			{
-				int p = AndroidInput.touchCountSecondary;
-				if (p == 1)
+				int touchCount = AndroidInput.touchCountSecondary;
+				if (touchCount == 1)
 				{
 					Vector2 pos = AndroidInput.GetSecondaryTouch(0).position;
 					// Only touches on the left pad count, meaning x up to twice the pad centre

@@ -954,16 +954,16 @@ public class XUnit : MonoBehaviour
 	private float IsCritial( float percentage )
 	{
 		// 判定是否會爆擊
-		float xx = UnityEngine.Random.Range( 1, 10000);
-		if( xx <= percentage*10000.0f )
+		float result = UnityEngine.Random.Range( 1, 10000);
+		if( result <= percentage*10000.0f )
 		{
-			xx = 1.5f;
+			result = 1.5f;
 		}
 		else
 		{
-			xx = 1.0f;
+			result = 1.0f;
 		}
-		return xx;
+		return result;
 	}
 
 	private void EnterNormalStateCallback()

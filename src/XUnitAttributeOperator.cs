@@ -35,7 +35,7 @@ public class XUnitAttributeOperator {
                                        int    maxHP);
   
   public delegate void ChangeMPHandler(XUnit sender, 
-                                       int    currentHP,  
+                                       int    currentMP,  
                                        int    maxMP);
   
   public delegate void ChangeEXPHandler(XUnit   sender, 

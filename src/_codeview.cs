@@ -471,7 +471,7 @@ public class XMessageBoard : MonoBehaviour
         UIPanel[] widgets = GetComponentsInChildren<UIPanel>();
         foreach (UIPanel panel in widgets)
         {
-            bool flag = true;
+            bool isMessagePanel = true;
             if (panel.name == "Round1Panel")
             {
                 _m_mesgPanels[0] = panel;
@@ -498,9 +498,9 @@ public class XMessageBoard : MonoBehaviour
             }
             else
             {
-                flag = false;
+                isMessagePanel = false;
             }
-            if(flag)
+            if(isMessagePanel)
                 panel.gameObject.SetActiveRecursively(false);
         }
     }
