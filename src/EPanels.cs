@@ -1,4 +1,4 @@
-// The values are the panel indices that XMainPanelOperator.SetupPanelIndex sets.
+// The panel indices that XMainPanelOperator.SetupPanelIndex gives the panels.
 public enum EPanels
 {
 	NONEPanel = 0,

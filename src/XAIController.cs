@@ -358,7 +358,7 @@ public class XAIController : MonoBehaviour
         if (_m_target != null)
         {
             _m_target.gameObject.tag = "Enemy";
-            _m_target.gameObject.layer = 12;
+            _m_target.gameObject.layer = (int)XCommonData.XLayer.ENEMY_RANGE;
             _m_target.transform.parent = transform;
             _m_target.m_recycleEvent += RecycleCharacter;
 

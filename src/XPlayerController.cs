@@ -69,7 +69,7 @@ public class XPlayerController : MonoBehaviour
 			if (_m_target != null)
 			{
 				_m_target.gameObject.tag = "Player";
-                _m_target.gameObject.layer = 9;
+                _m_target.gameObject.layer = (int)XCommonData.XLayer.PLAYER_RANGE;
 				_m_target.transform.parent = transform;
 
                 _m_target.unitAttributeOp.m_levelUpEvent += _tempHUD.infoBar.OnLvUpCallback;

@@ -311,15 +311,15 @@ public class XMainPanelOperator : XBasePanelOperator
     private void SetupPanelIndex(string name, UIPanel panel)
     {
         if (name == "BattlePanel" || name == "BattlePanel(Clone)")
-            panel.index = 5;
+            panel.index = (int)EPanels.BattlePanel;
         else if (name == "LoadingPanel" || name == "LoadingPanel(Clone)")
-            panel.index = 2;
+            panel.index = (int)EPanels.LoadingPanel;
         else if (name == "LobbyPanel" || name == "LobbyPanel(Clone)")
-            panel.index = 4;
+            panel.index = (int)EPanels.LobbyPanel;
         else if (name == "LoginPanel" || name == "LoginPanel(Clone)")
-            panel.index = 3;
+            panel.index = (int)EPanels.LoginPanel;
         else if (name == "LogoPanel" || name == "LogoPanel(Clone)")
-            panel.index = 1;
+            panel.index = (int)EPanels.LogoPanel;
         else
             XDebug.LogError("XMainPanelOperator::SetupIndex: non-match any name of panel!!");
      }
@@ -474,27 +474,27 @@ public class XMessageBoard : MonoBehaviour
             bool isMessagePanel = true;
             if (panel.name == "Round1Panel")
             {
-                _m_mesgPanels[0] = panel;
+                _m_mesgPanels[(int)XMessageBoardState.Round1] = panel;
             }
             else if (panel.name == "NextRoundPanel")
             {
-                _m_mesgPanels[1] = panel;
+                _m_mesgPanels[(int)XMessageBoardState.NextRound] = panel;
             }
             else if (panel.name == "ReadyPanel")
             {
-                _m_mesgPanels[2] = panel;
+                _m_mesgPanels[(int)XMessageBoardState.Ready] = panel;
             }
             else if (panel.name == "FightPanel")
             {
-                _m_mesgPanels[3] = panel;
+                _m_mesgPanels[(int)XMessageBoardState.Fight] = panel;
             }
             else if (panel.name == "YouWinPanel")
             {
-                _m_mesgPanels[4] = panel;
+                _m_mesgPanels[(int)XMessageBoardState.YouWin] = panel;
             }
             else if (panel.name == "YouLosePanel")
             {
-                _m_mesgPanels[5] = panel;
+                _m_mesgPanels[(int)XMessageBoardState.YouLose] = panel;
             }
             else
             {
