@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// One test for each slip mended in place (issue 9), through the job that shows it.
+// One test for each slip mended in place, through the job that shows it.
 public class SlipTests
 {
     // From the boot through a new character and the lobby into the battle; its help window is still up.
@@ -206,7 +206,7 @@ public class SlipTests
     {
         for (int i = 0; i < 6; i++)
         {
-            Engine.Step(1 / 30f);
+            Engine.Step(Host.Frame);
             if (bar.Color == Color.red)
                 return true;
         }
@@ -228,7 +228,7 @@ public class SlipTests
             blender.m_intervalTime = 0.2f;
             tints.Add(go.renderer);
         }
-        Engine.Step(1 / 30f);
+        Engine.Step(Host.Frame);
         Color[] start = tints.ConvertAll(r => r.sharedMaterial.GetColor("_TintColor")).ToArray();
         Play.Do("wait 0.35");
         for (int i = 0; i < tints.Count; i++)
@@ -245,7 +245,7 @@ public class SlipTests
         for (int i = 0; i < 8; i++)
         {
             blade.transform.position += new Vector3(0.5f, 0f, 0f);
-            Engine.Step(1 / 30f);
+            Engine.Step(Host.Frame);
         }
         Vector3[] v = blade.transform.Find("Trail").GetComponent<MeshFilter>().mesh.vertices;
         int m = trail.m_MaxSegments, samples = v.Length / 2;
