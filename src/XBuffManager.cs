@@ -59,11 +59,7 @@ public class XBuffManager : MonoBehaviour  {
 
   private XBuff GetBuffObject(string name)
   {
-    XBuff buff = null;
-    
-    buff = CreateNewOne(name);
-    
-    return buff;
+    return CreateNewOne(name);
   }
 
   private XBuff CreateNewOne(string name)

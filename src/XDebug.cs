@@ -25,10 +25,9 @@ public class XDebug
     {
         set
         {
-            bool e = value;
-            enableLogWarning = e;
-            enableLogError = e;
-            enableLog = e;
+            enableLogWarning = value;
+            enableLogError = value;
+            enableLog = value;
         }
     }
 

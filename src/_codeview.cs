@@ -145,7 +145,7 @@ public class XMainPanelOperator : XBasePanelOperator
 		if(path != string.Empty)
 		{
 			GameObject newPanel = (GameObject)Object.Instantiate(Resources.Load(path));
-			UIPanel uiPanel = (UIPanel)newPanel.GetComponent<UIPanel>();
+			UIPanel uiPanel = newPanel.GetComponent<UIPanel>();
 			// The new panel is parented under this operator before it is registered, so it sits
 			// with the panels that Awake indexed.
 			uiPanel.transform.parent = transform;
@@ -1238,7 +1238,7 @@ public class XUIButtonTrigger : MonoBehaviour
 	{
 		// The button must be on this object's parent. Its click is rerouted here, replacing any
 		// method set on the button in the inspector.
-		UIButton button = (UIButton)transform.parent.gameObject.GetComponent<UIButton>();
+		UIButton button = transform.parent.gameObject.GetComponent<UIButton>();
 		button.scriptWithMethodToInvoke = this;
 		button.methodToInvoke = "Trigger";
 	}
