@@ -41,9 +41,8 @@ public abstract class XAttribute : MonoBehaviour
 	
 	public float GetHP()
 	{
-		// 1 - -gain is the same as 1 + gain. For example, a base of 100 with a gain of 0.2 and a
-		// bonus of 10 gives 100 * 1.2 + 10 = 130.
-		return GetHPValue() * (1- -GetHPGain()) + GetHPBonus();
+		// For example, a base of 100 with a gain of 0.2 and a bonus of 10 gives 100 * 1.2 + 10 = 130.
+		return GetHPValue() * (1 + GetHPGain()) + GetHPBonus();
 	}
 	
 	public virtual float GetHPValue()
@@ -62,7 +61,7 @@ public abstract class XAttribute : MonoBehaviour
 	}
 	public float GetDEF()
 	{
-		return GetDEFValue() * (1 - -GetDEFGain()) + GetDEFBonus();
+		return GetDEFValue() * (1 + GetDEFGain()) + GetDEFBonus();
 	}
 	
 	public virtual float GetDEFValue()
@@ -82,7 +81,7 @@ public abstract class XAttribute : MonoBehaviour
 	
 	public float GetSPO()
 	{
-		return GetSPOValue() * (1 - -GetSPOGain()) + GetSPOBonus();
+		return GetSPOValue() * (1 + GetSPOGain()) + GetSPOBonus();
 	}
 	
 	public virtual float GetSPOValue()
@@ -102,7 +101,7 @@ public abstract class XAttribute : MonoBehaviour
 	
 	public float GetCRT()
 	{
-		return GetCRTValue() * (1 - -GetCRTGain()) + GetCRTBonus();
+		return GetCRTValue() * (1 + GetCRTGain()) + GetCRTBonus();
 	}
 	
 	public virtual float GetCRTValue()
@@ -122,7 +121,7 @@ public abstract class XAttribute : MonoBehaviour
 	
 	public float GetMP()
 	{
-		return GetMPValue() * (1 - -GetMPGain()) + GetMPBonus();
+		return GetMPValue() * (1 + GetMPGain()) + GetMPBonus();
 	}
 	
 	public virtual float GetMPValue()
@@ -160,7 +159,7 @@ public abstract class XAttribute : MonoBehaviour
 	}
 	public float GetPD()
 	{
-		return GetPDValue() * (1 - -GetPDGain()) + GetPDBonus();
+		return GetPDValue() * (1 + GetPDGain()) + GetPDBonus();
 	}
 	
 	public virtual float GetPDValue()
@@ -179,7 +178,7 @@ public abstract class XAttribute : MonoBehaviour
 	}
 	public float GetAH()
 	{
-		return GetAHValue() * (1 - -GetAHGain()) + GetAHBonus();
+		return GetAHValue() * (1 + GetAHGain()) + GetAHBonus();
 	}
 	
 	public virtual float GetAHValue()
@@ -198,7 +197,7 @@ public abstract class XAttribute : MonoBehaviour
 	}
 	public float GetHPR()
 	{
-		return GetHPRValue() * (1 - -GetHPRGain()) + GetHPRBonus();
+		return GetHPRValue() * (1 + GetHPRGain()) + GetHPRBonus();
 	}
 	
 	public virtual float GetHPRValue()
@@ -217,7 +216,7 @@ public abstract class XAttribute : MonoBehaviour
 	}
 	public float GetMPR()
 	{
-		return GetMPRValue() * (1 - -GetMPRGain()) + GetMPRBonus();
+		return GetMPRValue() * (1 + GetMPRGain()) + GetMPRBonus();
 	}
 	
 	public virtual float GetMPRValue()
@@ -236,7 +235,7 @@ public abstract class XAttribute : MonoBehaviour
 	}
 	public float GetRES_F()
 	{
-		return GetRES_FValue() * (1 - -GetRES_FGain()) + GetRES_FBonus();
+		return GetRES_FValue() * (1 + GetRES_FGain()) + GetRES_FBonus();
 	}
 	
 	public virtual float GetRES_FValue()
@@ -255,7 +254,7 @@ public abstract class XAttribute : MonoBehaviour
 	}
 	public float GetRES_W()
 	{
-		return GetRES_WValue() * (1 - -GetRES_WGain()) + GetRES_WBonus();
+		return GetRES_WValue() * (1 + GetRES_WGain()) + GetRES_WBonus();
 	}
 	
 	public virtual float GetRES_WValue()
@@ -274,7 +273,7 @@ public abstract class XAttribute : MonoBehaviour
 	}
 	public float GetRES_WD()
 	{
-		return GetRES_WDValue() * (1 - -GetRES_WDGain()) + GetRES_WDBonus();
+		return GetRES_WDValue() * (1 + GetRES_WDGain()) + GetRES_WDBonus();
 	}
 	
 	public virtual float GetRES_WDValue()
@@ -293,7 +292,7 @@ public abstract class XAttribute : MonoBehaviour
 	}
 	public float GetRES_L()
 	{
-		return GetRES_LValue() * (1 - -GetRES_LGain()) + GetRES_LBonus();
+		return GetRES_LValue() * (1 + GetRES_LGain()) + GetRES_LBonus();
 	}
 	
 	public virtual float GetRES_LValue()
@@ -353,7 +352,7 @@ public abstract class XAttribute : MonoBehaviour
 	
 	public float GetEXB()
 	{
-		return GetEXBValue() * (1 - -GetEXBGain()) + GetEXBBonus();
+		return GetEXBValue() * (1 + GetEXBGain()) + GetEXBBonus();
 	}
 
 	public virtual float GetEXBValue()
@@ -373,7 +372,7 @@ public abstract class XAttribute : MonoBehaviour
 
 	public float GetMOB()
 	{
-		return GetMOBValue() * (1 - -GetMOBGain()) + GetMOBBonus();
+		return GetMOBValue() * (1 + GetMOBGain()) + GetMOBBonus();
 	}
 	
 	public virtual float GetMOBValue()
